@@ -1,0 +1,45 @@
+/*
+ * Shows the ice road pieces on a board tile: one connection flag per direction switches the
+ * horizontal and vertical road objects on or off.
+ */
+using UnityEngine;
+
+namespace TileObjectsBehaviour
+{
+    public class IceRoadBehaviour : TileObjectBehaviour
+    {
+        public GameObject verticalRoad;
+        public GameObject horizontalRoad;
+        
+        /// <summary>
+        /// info가 바뀔 때마다 호출된다. info에 따른 Behaviour를 나타내기 위해서 사용함. (Indicator 등)
+        /// </summary>
+        protected override void UpdateInfo(TileObjectInfo info)
+        {
+
+        }
+
+        public override void ResetTileObjectLogic()
+        {
+        
+        }
+
+        public override void ResetTileObjectAnim()
+        {
+
+        }
+
+        /// <summary>
+        /// Only the RIGHT and UP entries are read, so the array must be indexable by those
+        /// Direction values; LEFT and DOWN connections have no effect here.
+        /// </summary>
+        public void UpdateIndicator(bool[] roadConnected)
+        {
+            var horizontalConnected = roadConnected[(int)Direction.RIGHT];
+            var verticalConnected = roadConnected[(int)Direction.UP];
+            
+            horizontalRoad.SetActive(horizontalConnected);
+            verticalRoad.SetActive(verticalConnected);
+        }
+    }
+}
