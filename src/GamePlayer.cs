@@ -399,7 +399,7 @@ public class GamePlayer : MonoBehaviour
         SpawnOuter();
 
         var isChapter1 = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName); 
-        var isWaterClear = mapInfo.WaterClearState != WaterClearState.doNotUse;
+        var isWaterClear = mapInfo.WaterClearState != null;
 
         if (GlobalVariables.StageFromLobby)
         {
@@ -421,7 +421,7 @@ public class GamePlayer : MonoBehaviour
         {
             StarImageOff();
         }
-        GamePlayEvents.ScreenView(isChapter1 ? GamePlayEvents.eScreen.stage1 : GamePlayEvents.eScreen.stage23456, GlobalVariables.SelectedChapterName, GlobalVariables.StageIndex);
+        GamePlayEvents.ScreenView(isChapter1 ? GamePlayEvents.eScreen.Stage : GamePlayEvents.eScreen.PrimeStage, GlobalVariables.SelectedChapterName, GlobalVariables.StageIndex);
 
         if (GlobalVariables.CurrentGameMode == GlobalVariables.GameMode.SandBoxMap)
         {

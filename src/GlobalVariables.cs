@@ -8,7 +8,7 @@ public static class GlobalVariables
 {
     public enum GameMode
     {
-        Editor, RealGame
+        SandBoxMap, RealGame
     }
 
     public static GameMode CurrentGameMode = GameMode.RealGame;

@@ -123,10 +123,10 @@ public class MapEditorManager : MonoBehaviour
         SetMapInfo();
 
         // The current map is handed to the InGame scene through globals, with an empty solution
-        // list and Editor mode.
+        // list and SandBoxMap mode.
         GlobalVariables.EditorMapInfo = serializer.Info;
         GlobalVariables.SolutionRoad = new List<SolutionRoad>();
-        GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.Editor;
+        GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.SandBoxMap;
         SceneManager.LoadScene("InGame");
     }
 
@@ -605,7 +605,7 @@ public class MapEditorManager : MonoBehaviour
                 {
                     RemovePositionObjects(tile.Pos);
                     var info = new TileObjectInfo(tile.Pos, TileObjectType.HarryPotterCurve);
-                    info.SetParam("dirFrom", (int)RoadDirection.Bottom);
+                    info.SetParam("dirFrom", (int)RoadDirection.Down);
                     info.SetParam("dirTo", (int)((RoadDirection.Up).GetRight()));
                     MakeTileObject(info, tile.Pos);
                     break;
@@ -618,9 +618,9 @@ public class MapEditorManager : MonoBehaviour
                     RoadDirection rightDir = dirFrom.GetRight();
 
                     // The curve rotates one step right per click. When the next step would bring
-                    // dirFrom to Bottom, the curve becomes a switch aimed at (0,0), so the None,
+                    // dirFrom to Down, the curve becomes a switch aimed at (0,0), so the None,
                     // curve and switch states cycle in turn.
-                    if (rightDir == RoadDirection.Bottom)
+                    if (rightDir == RoadDirection.Down)
                     {
                         RemovePositionObjects(tile.Pos);
                         var info = new TileObjectInfo(tile.Pos, TileObjectType.SwitchTile);
@@ -658,7 +658,7 @@ public class MapEditorManager : MonoBehaviour
         {
             info = new TileObjectInfo(tile.Pos, TileObjectType.WaterDestination);
             info.SetParam("max", 1);
-            info.SetParam("waterType", (int)(WaterType.Normal));
+            info.SetParam("waterType", (int)(WaterType.Purple));
             info.SetParam("boiled", boiled ? 1 : 0);
             MakeTileObjectOnPos(tile.Pos, info);
         }
@@ -672,7 +672,7 @@ public class MapEditorManager : MonoBehaviour
                 case InteractType.UnderPass:
                     info = new TileObjectInfo(tile.Pos, TileObjectType.WaterDestination);
                     info.SetParam("max", 1);
-                    info.SetParam("waterType", (int)(WaterType.Normal));
+                    info.SetParam("waterType", (int)(WaterType.Purple));
                     info.SetParam("boiled", boiled ? 1 : 0);
                     make = true;
                     break;
@@ -681,13 +681,13 @@ public class MapEditorManager : MonoBehaviour
                     {
                         var behaviour = (tile.TileObject as WaterDestination);
                         // A house clicked in the other mode (big house versus normal) is replaced
-                        // by a fresh Normal house needing 1, so switching modes restarts its cycle
+                        // by a fresh Purple house needing 1, so switching modes restarts its cycle
                         // instead of advancing it.
                         if (behaviour.IsBoiled != boiled)
                         {
                             info = new TileObjectInfo(tile.Pos, TileObjectType.WaterDestination);
                             info.SetParam("max", 1);
-                            info.SetParam("waterType", (int)(WaterType.Normal));
+                            info.SetParam("waterType", (int)(WaterType.Purple));
                             info.SetParam("boiled", boiled ? 1 : 0);
                             make = true;
                             break;
@@ -746,7 +746,7 @@ public class MapEditorManager : MonoBehaviour
         {
             info = new TileObjectInfo(tile.Pos, TileObjectType.WaterSource);
             info.SetParam("max", 1);
-            info.SetParam("waterType", (int)(WaterType.Normal));
+            info.SetParam("waterType", (int)(WaterType.Purple));
             MakeTileObjectOnPos(tile.Pos, info);
             return;
         }
@@ -761,7 +761,7 @@ public class MapEditorManager : MonoBehaviour
             case InteractType.UnderPass:
                 info = new TileObjectInfo(tile.Pos, TileObjectType.WaterSource);
                 info.SetParam("max", 1);
-                info.SetParam("waterType", (int)(WaterType.Normal));
+                info.SetParam("waterType", (int)(WaterType.Purple));
                 make = true;
                 break;
 
@@ -770,7 +770,7 @@ public class MapEditorManager : MonoBehaviour
                     var behaviour = (tile.TileObject as WaterSource);
 
                     // Source cycling: a Pure source with max above 5 is removed; a Pure source
-                    // with max exactly 3 restarts as Normal with max 6; any other Pure source
+                    // with max exactly 3 restarts as Purple with max 6; any other Pure source
                     // gains one max and advances its water type. Other sources only advance their
                     // water type and keep their max.
                     if (behaviour.Max > 5 && behaviour.WaterType == WaterType.Pure)
@@ -784,7 +784,7 @@ public class MapEditorManager : MonoBehaviour
                     {
                         info = new TileObjectInfo(tile.Pos, TileObjectType.WaterSource);
                         info.SetParam("max", 6);
-                        info.SetParam("waterType", (int)(WaterType.Normal));
+                        info.SetParam("waterType", (int)(WaterType.Purple));
                         make = true;
                     }
                     else
@@ -859,10 +859,10 @@ public class MapEditorManager : MonoBehaviour
                     var dirFrom = behaviour.DirFrom.GetRight();
                     var nextPos = new Vector2Int(-1,-1);
 
-                    // The tunnel entrance rotates one step right per click. At Bottom the tunnel
+                    // The tunnel entrance rotates one step right per click. At Down the tunnel
                     // is removed instead, which ends the cycle. nextPos is read before removal
                     // because the object is gone afterwards.
-                    if (dirFrom == RoadDirection.Bottom)
+                    if (dirFrom == RoadDirection.Down)
                     {
                         nextPos = behaviour.NextPos;
                         tileMap.RemoveTileObjectAtIfExists(behaviour.Pos);

@@ -42,7 +42,7 @@ public class TileMap
     {
         InitTiles(info.MapWidth, info.MapHeight, info.Tiles, info.StartPos, info.EndPos, info.TruckSize);
     }
-    public void InitTiles(int width, int height, List<TileInfo> tileInfos, Vector2Int start, Vector2Int end, int truckSize)
+    public void InitTiles(int width, int height, List<TileInfo> tileInfos, Vector2Int start, Vector2Int end, int truckSize = 1)
     {
         this.width = width;
         this.height = height;
@@ -66,7 +66,7 @@ public class TileMap
         tiles.Add(endOuterTile.Pos, endOuterTile);
     }
 
-    public void InitTileObjects(List<TileObjectInfo> tileObjInfos, bool addToTiles)
+    public void InitTileObjects(List<TileObjectInfo> tileObjInfos, bool addToTiles = true)
     {
         foreach (var info in tileObjInfos)
         {
@@ -594,7 +594,7 @@ public class TileMap
     #endregion
 
     #region Scale
-    public void ScaleWidth(int dx, int max, bool forEditor)
+    public void ScaleWidth(int dx, int max, bool forEditor = true)
     {
         int prev = width;
         // Width is clamped to the range 1 to max - 1; with max = 10, width 9 plus 1 stays 9.
@@ -632,7 +632,7 @@ public class TileMap
         RepositionAllObjects();
     }
 
-    public void ScaleHeight(int dy, int max, bool forEditor)
+    public void ScaleHeight(int dy, int max, bool forEditor = true)
     {
         int prev = height;
         // Same clamp as width: the range is 1 to max - 1.

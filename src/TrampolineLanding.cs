@@ -26,7 +26,7 @@ public class TrampolineLanding : TeleportableObject
         }
         // The side facing the previous tile is marked connected, then the road on the opposite
         // side of the landing is joined or drawn.
-        RoadDirection roadDir = GetDirectionPosTo(this.pos, prev.GetPos());
+        RoadDirection roadDir = this.pos.GetDirectionPosTo(prev.GetPos());
         roadConnected[(int)roadDir] = true;
 
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(GetNextDestPosition(roadDir));
@@ -60,14 +60,14 @@ public class TrampolineLanding : TeleportableObject
         {
             return;
         }
-        RoadDirection roadDir = GetDirectionPosTo(this.pos, road.GetPos());
+        RoadDirection roadDir = this.pos.GetDirectionPosTo(road.GetPos());
 
         roadConnected[(int)roadDir] = false;
 
         // Looks up the tile that fed the jump via portalPosFromDirs, so it only matches after
         // SetPortalFromDir was called for that direction.
-        IMovableTile prev = GamePlayer.Instance.GetMovableTileOnPos(GetPrevPosition(Opposite(roadDir)));
-        Vector2Int destPos = this.portalPosFromDirs[(int)Opposite(roadDir)];
+        IMovableTile prev = GamePlayer.Instance.GetMovableTileOnPos(GetPrevPosition(roadDir.Opposite()));
+        Vector2Int destPos = this.portalPosFromDirs[(int)roadDir.Opposite()];
         IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(destPos);
 
         if (prev != null)
@@ -85,7 +85,7 @@ public class TrampolineLanding : TeleportableObject
 
     public override bool IsConnectWith(Vector2Int tPos)
     {
-        RoadDirection roadDir = GetDirectionPosTo(this.pos, tPos);
+        RoadDirection roadDir = this.pos.GetDirectionPosTo(tPos);
         return roadConnected[(int)roadDir];
     }
 
@@ -149,7 +149,7 @@ public class TrampolineLanding : TeleportableObject
     public override RoadDirection GetNextDirectionComeFrom(RoadDirection from)
     {
         // Trucks pass straight through: entering from Left leaves towards Right.
-        return Opposite(from);
+        return from.Opposite();
     }
 
     public override Vector2Int GetNextPosComeFrom(RoadDirection from)
@@ -172,5 +172,13 @@ public class TrampolineLanding : TeleportableObject
         // Position one step beyond the recorded source in that direction, not one step beyond this
         // tile.
         return this.portalPosFromDirs[(int)from] + from.ToVector2Int();
+    }
+
+    /// <summary>
+    /// A landing has no onward target, so it points at itself.
+    /// </summary>
+    public override Vector2Int GetNextObjPosition()
+    {
+        return pos;
     }
 }

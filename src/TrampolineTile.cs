@@ -24,13 +24,13 @@ public class TrampolineTile : TeleportableObject
         }
         // The direction of the previous tile is marked connected; the road then continues out of
         // the landing on the opposite side.
-        RoadDirection prevRoadDir = GetDirectionPosTo(this.pos, prev.GetPos());
+        RoadDirection prevRoadDir = this.pos.GetDirectionPosTo(prev.GetPos());
         roadConnected[(int)prevRoadDir] = true;
 
         // curTile is whatever sits on the landing cell; nothing beyond is touched when it is
         // empty.
         IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
-        Vector2Int destPos = GetNextDestPosition(Opposite(prevRoadDir));
+        Vector2Int destPos = GetNextDestPosition(prevRoadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
         if (curTile != null)
         {
@@ -59,13 +59,13 @@ public class TrampolineTile : TeleportableObject
         {
             return;
         }
-        RoadDirection prevRoadDir = GetDirectionPosTo(this.pos, road.GetPos());
+        RoadDirection prevRoadDir = this.pos.GetDirectionPosTo(road.GetPos());
         roadConnected[(int)prevRoadDir] = false;
 
         IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
         // Mirrors TryConnect: unlinks the landing from the tile it continues into on the same
         // side.
-        Vector2Int destPos = GetNextDestPosition(Opposite(prevRoadDir));
+        Vector2Int destPos = GetNextDestPosition(prevRoadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
         if (curTile != null)
         {
@@ -91,7 +91,7 @@ public class TrampolineTile : TeleportableObject
 
     public override bool IsConnectWith(Vector2Int tPos)
     {
-        RoadDirection prevRoadDir = GetDirectionPosTo(this.pos, tPos);
+        RoadDirection prevRoadDir = this.pos.GetDirectionPosTo(tPos);
         return roadConnected[(int)prevRoadDir];
     }
 
@@ -130,7 +130,7 @@ public class TrampolineTile : TeleportableObject
 
     public override RoadDirection GetNextDirectionComeFrom(RoadDirection from)
     {
-        return Opposite(from);
+        return from.Opposite();
     }
 
     public override Vector2Int GetNextPosComeFrom(RoadDirection from)

@@ -5,7 +5,7 @@ using static RoadDirectionExtension;
 /// Tunnel entrance with a single open side, dirFrom; trucks entering there emerge at nextPos, and
 /// at most one road tile attaches.
 /// </summary>
-[EditorClass("지하", EditorImage.Unerpass, EditorAlign.Bottom, EditorAlign.Right), TileObjTypeClass(TileObjectType.Underpass)]
+[EditorClass("지하", EditorImage.Unerpass, EditorAlign.Bottom, EditorAlign.Right), TileObjTypeClass(TileObjectType.UnderpassTile)]
 public class UnderpassTile : TeleportableObject
 {
     private RoadDirection dirFrom;
@@ -39,9 +39,9 @@ public class UnderpassTile : TeleportableObject
         // leaves towards dirFrom only while a road is attached; any other side yields None.
         if (from == dirFrom)
         {
-            return Opposite(from);
+            return from.Opposite();
         }
-        else if (Opposite(from) == dirFrom && connectedTile != null)
+        else if (from.Opposite() == dirFrom && connectedTile != null)
         {
             return dirFrom;
         }
@@ -57,7 +57,7 @@ public class UnderpassTile : TeleportableObject
         {
             return nextPos;
         }
-        else if (Opposite(from) == dirFrom && connectedTile != null)
+        else if (from.Opposite() == dirFrom && connectedTile != null)
         {
             return GetPos() + dirFrom.ToVector2Int();
         }
@@ -94,14 +94,14 @@ public class UnderpassTile : TeleportableObject
     {
         if (tile != connectedTile)
         {
-            if (GetDirectionPosTo(this.pos, tile.GetPos()) == dirFrom)
+            if (this.pos.GetDirectionPosTo(tile.GetPos()) == dirFrom)
             {
                 connectedTile = tile;
-                RoadDirection roadDir = GetDirectionPosTo(this.pos, tile.GetPos());
+                RoadDirection roadDir = this.pos.GetDirectionPosTo(tile.GetPos());
 
                 IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
                 // The exit road continues on the side of nextPos opposite to the attached road.
-                Vector2Int destPos = GetNextDestPosition(Opposite(roadDir));
+                Vector2Int destPos = GetNextDestPosition(roadDir.Opposite());
                 IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
                 if (curTile != null)
                 {
@@ -140,10 +140,10 @@ public class UnderpassTile : TeleportableObject
         {
             connectedTile = null;
         }
-        RoadDirection roadDir = GetDirectionPosTo(this.pos, tile.GetPos());
+        RoadDirection roadDir = this.pos.GetDirectionPosTo(tile.GetPos());
 
         IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
-        Vector2Int destPos = GetNextDestPosition(Opposite(roadDir));
+        Vector2Int destPos = GetNextDestPosition(roadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
 
         if (curTile != null)

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Source variant with a fixed 12 of its colour, ignoring the saved "max" param.
 /// </summary>
-[EditorClass("나무", EditorImage.WaterOasis, EditorAlign.Bottom), TileObjTypeClass(TileObjectType.WaterOasis)]
+[EditorClass("나무", EditorImage.WaterOasis, EditorAlign.Bottom), TileObjTypeClass(TileObjectType.WaterSource)]
 public class WaterOasis : WaterSource
 {
     protected override void UpdateInfo(TileObjectInfo info, Vector2Int pos)

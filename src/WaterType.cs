@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 [Flags]
 public enum WaterType
 {
+    Poison = 0,
     Purple = 1,
     Yellow = 2,
     Red = 4,

@@ -30,13 +30,13 @@ namespace TileObjectsBehaviour
         }
 
         /// <summary>
-        /// Only the RIGHT and UP entries are read, so the array must be indexable by those
-        /// Direction values; LEFT and DOWN connections have no effect here.
+        /// Only the Right and Up entries are read, so the array must be indexable by those
+        /// RoadDirection values; Left and Down connections have no effect here.
         /// </summary>
         public void UpdateIndicator(bool[] roadConnected)
         {
-            var horizontalConnected = roadConnected[(int)Direction.RIGHT];
-            var verticalConnected = roadConnected[(int)Direction.UP];
+            var horizontalConnected = roadConnected[(int)RoadDirection.Right];
+            var verticalConnected = roadConnected[(int)RoadDirection.Up];
             
             horizontalRoad.SetActive(horizontalConnected);
             verticalRoad.SetActive(verticalConnected);
