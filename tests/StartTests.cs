@@ -1,0 +1,22 @@
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStageIsPlayedToAClearFromTheLobby()
+        {
+            var game = new Game();
+            Assert.Contains("main1.stage1: open", game.Run("lobby"));
+            game.OpenFirstStage();
+            Assert.Equal("Ingame\n", game.Run("scene"));
+            game.Run("drag 0 1 1 1 2 1", "click play", "wait 8");
+            Assert.Contains("next", game.Run("buttons"));
+            game.Run("click lobby", "wait 3");
+            var lobby = game.Run("lobby");
+            Assert.Contains("main1.stage1: cleared", lobby);
+            Assert.Contains("main1.stage2: open", lobby);
+        }
+    }
+}
