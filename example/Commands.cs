@@ -49,7 +49,7 @@ namespace Host
             }
             catch (Exception e)
             {
-                output.WriteLine("error: " + e.Message);
+                output.WriteLine("error: " + e);
             }
         }
 

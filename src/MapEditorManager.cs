@@ -127,7 +127,7 @@ public class MapEditorManager : MonoBehaviour
         GlobalVariables.EditorMapInfo = serializer.Info;
         GlobalVariables.SolutionRoad = new List<SolutionRoad>();
         GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.SandBoxMap;
-        SceneManager.LoadScene("InGame");
+        SceneManager.LoadScene("Ingame");
     }
 
     public void ClosePopup()

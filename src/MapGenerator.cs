@@ -154,9 +154,7 @@ public static class MapGenerator
             t = WaterTile;
         else
             t = BlankTile;
-        // Only BlankTile is instantiated here; the local t picked from isWater is never used, so
-        // water tiles from GenerateTiles come out as land tiles.
-        TileScript res = GameObject.Instantiate<TileScript>(BlankTile, worldPos, Quaternion.identity, GlobalVariables.IngameObjectsParent);
+        TileScript res = GameObject.Instantiate<TileScript>(t, worldPos, Quaternion.identity, GlobalVariables.IngameObjectsParent);
         res.Pos = pos;
         return res;
     }

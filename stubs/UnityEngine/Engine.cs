@@ -473,6 +473,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var g = new GameObject(name) { isPrefab = true };
+                // A blank model: a mesh with its renderer.
+                if (type == typeof(GameObject)) { g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>(); }
                 p = type == typeof(GameObject) ? (Object)g : g.AddComponent(type);
             }
             else

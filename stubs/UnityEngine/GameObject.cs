@@ -106,14 +106,15 @@ namespace UnityEngine
             return default;
         }
 
-        // Depth first, this object first; inactive objects are skipped unless asked for.
-        static bool Collect<T>(GameObject g, List<T> r, bool inactive, bool firstOnly)
+        // Depth first, this object first (searched even when inactive); inactive children are
+        // skipped unless asked for.
+        static bool Collect<T>(GameObject g, List<T> r, bool inactive, bool firstOnly, bool root = true)
         {
-            if (!inactive && !g.activeInHierarchy) return false;
+            if (!inactive && !root && !g.activeSelf) return false;
             foreach (var c in g.comps)
                 if (!c.destroyed && c is T t) { r.Add(t); if (firstOnly) return true; }
             foreach (var ch in g.tr.children)
-                if (Collect(ch.go, r, inactive, firstOnly) && firstOnly) return true;
+                if (Collect(ch.go, r, inactive, firstOnly, false) && firstOnly) return true;
             return false;
         }
     }
