@@ -190,6 +190,8 @@ namespace Host
             var sb = new StringBuilder();
             var objects = new StringBuilder();
             var positions = map.Tiles.Keys.ToList();
+            // The truck is shown where its model stands on the board, not where the run will end.
+            var truckAt = map.truck?.Behaviour == null ? (Vector2Int?)null : map.Tiles.OrderBy(t => Vector3.Distance(t.Value.WorldPos, map.truck.Behaviour.transform.position)).First().Key;
             int minX = positions.Min(p => p.x), maxX = positions.Max(p => p.x);
             int minY = positions.Min(p => p.y), maxY = positions.Max(p => p.y);
             for (int y = maxY; y >= minY; y--)
@@ -217,7 +219,7 @@ namespace Host
                                 cell += "=";
                             }
                         }
-                        if (map.truck != null && map.truck.Pos == pos)
+                        if (truckAt == pos)
                         {
                             cell += "*";
                         }
@@ -235,7 +237,7 @@ namespace Host
             if (map.truck != null)
             {
                 var water = map.truck.WaterHolder;
-                sb.AppendLine($"truck at ({map.truck.Pos.x},{map.truck.Pos.y}) carrying {water.Amount}/{water.Max} {water.WaterType}{(water.IsBoiled ? " boiled" : "")}");
+                sb.AppendLine($"truck at ({truckAt?.x},{truckAt?.y}), run ends at ({map.truck.Pos.x},{map.truck.Pos.y}) carrying {water.Amount}/{water.Max} {water.WaterType}{(water.IsBoiled ? " boiled" : "")}, time x{Time.timeScale}");
             }
             sb.Append(objects);
             return sb.ToString();

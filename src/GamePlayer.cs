@@ -65,6 +65,8 @@ public class GamePlayer : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+        // The speed mode chosen in an earlier session comes back.
+        GlobalVariables.SpeedMode = (GlobalVariables.TruckSpeedMode)UserDataManager.GetInt(nameof(GlobalVariables.SpeedMode), (int)GlobalVariables.SpeedMode);
         FadeImage.GetComponent<Image>().enabled = true;
         // Tile input is blocked until the tutorial closes.
         Camera.main.eventMask = ~(1 << LayerMask.NameToLayer("Tile"));
@@ -95,6 +97,7 @@ public class GamePlayer : MonoBehaviour
         set
         {
             GlobalVariables.SpeedMode = value;
+            UserDataManager.SetInt(nameof(GlobalVariables.SpeedMode), (int)value);
         }
     }
 

@@ -24,6 +24,7 @@ namespace Tests
             GlobalVariables.SpeedMode = GlobalVariables.TruckSpeedMode.Slow;
             GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.RealGame;
             GlobalVariables.TutorialInitiated = false;
+            UserDataManager.ClearCache();
             Scenes.Install();
             Commands = new Commands(Output);
             if (scene != null)

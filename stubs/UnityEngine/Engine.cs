@@ -446,6 +446,7 @@ namespace UnityEngine
 
         // ---- resources --------------------------------------------------------------------------
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes" };
+        static readonly string[] imageExtensions = { ".png", ".jpg" };
         static readonly Type[] artTypes = { typeof(GameObject), typeof(ParticleSystem), typeof(Sprite), typeof(AudioClip), typeof(Texture2D), typeof(AnimationClip) };
 
         internal static Object Load(string path, Type type)
@@ -461,6 +462,9 @@ namespace UnityEngine
                 var f = FindFile(ResourcesFolder, path);
                 if (f != null) return new TextAsset(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f));
             }
+            // A picture in the Resources folder loads as a blank Sprite (untyped loads too).
+            if ((type == typeof(Sprite) || type == typeof(Object)) && FindFile(ResourcesFolder, path, imageExtensions) != null)
+                return Placeholder(path, typeof(Sprite));
             if (Array.IndexOf(artTypes, type) >= 0) return Placeholder(path, type);
             return null;
         }
@@ -487,7 +491,7 @@ namespace UnityEngine
         }
 
         // <root>/<path>.<ext>, each part matched ignoring case.
-        static string FindFile(string root, string path)
+        static string FindFile(string root, string path, string[] extensions = null)
         {
             var parts = path.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries);
             string dir = root;
@@ -502,7 +506,7 @@ namespace UnityEngine
             }
             if (parts.Length == 0 || !Directory.Exists(dir)) return null;
             var files = Directory.GetFiles(dir);
-            foreach (var ext in textExtensions)
+            foreach (var ext in extensions ?? textExtensions)
             {
                 var exact = Path.Combine(dir, parts[^1] + ext);
                 if (File.Exists(exact)) return exact;
