@@ -89,6 +89,28 @@ namespace Host
                 case "drag":
                     Drag(args.Select(Int).ToArray());
                     break;
+                case "pan":
+                    var xy = args.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+                    Engine.SetMouse(new Vector3(xy[0], xy[1]), 0, true);
+                    Engine.Frame();
+                    for (int i = 1; i <= 10; i++)
+                    {
+                        Engine.SetMouse(Vector3.Lerp(new Vector3(xy[0], xy[1]), new Vector3(xy[2], xy[3]), i / 10f), -1, true);
+                        Engine.Frame();
+                    }
+                    Engine.SetMouse(new Vector3(xy[2], xy[3]), 0, false);
+                    Engine.Run(1f);
+                    break;
+                case "zoom":
+                    Engine.SetScroll(new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)));
+                    Engine.Frame();
+                    Engine.SetScroll(Vector2.zero);
+                    Engine.Run(1f);
+                    break;
+                case "camera":
+                    var cam = Camera.main.transform.position;
+                    output.WriteLine($"camera at ({cam.x:0.#}, {cam.y:0.#}, {cam.z:0.#}) size {Camera.main.orthographicSize:0.#}");
+                    break;
                 case "wait":
                     Engine.Run(float.Parse(args[0], CultureInfo.InvariantCulture));
                     break;
