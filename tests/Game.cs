@@ -1,7 +1,9 @@
 // Test helper: a fresh game on the host's own scenes, with its own PlayerPrefs folder.
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -25,6 +27,11 @@ namespace Tests
             GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.RealGame;
             GlobalVariables.TutorialInitiated = false;
             UserDataManager.ClearCache();
+            // As at a new start of the program: no cached art or loaded tables from an earlier game.
+            ((System.Collections.IDictionary)typeof(ResourceHolder).GetField("holdedResource", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            typeof(ChapterDataHolder).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            GlobalVariables.TutorialExists = null;
+            GlobalVariables.OuterPrefabExists = null;
             Scenes.Install();
             Commands = new Commands(Output);
             if (scene != null)
@@ -43,6 +50,7 @@ namespace Tests
             {
                 Commands.Run(line);
             }
+            Assert.False(Output.ToString().Contains("error:"), Output.ToString());
             return Output.ToString();
         }
 
