@@ -30,6 +30,9 @@ public class TrampolineTile : TeleportableObject
         // curTile is whatever sits on the landing cell; nothing beyond is touched when it is
         // empty.
         IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
+        // The landing keeps where this jump starts, so cutting the road after it can unlink the
+        // road before the jump.
+        (curTile as TrampolineLanding)?.SetPortalFromDir(prevRoadDir, this.pos);
         Vector2Int destPos = GetNextDestPosition(prevRoadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
         if (curTile != null)
