@@ -61,7 +61,8 @@ namespace Host
                     output.WriteLine(string.Join(", ", Buttons().Select(b => b.name)));
                     break;
                 case "click":
-                    var button = Buttons().FirstOrDefault(b => b.name == string.Join(" ", args));
+                    // A button by name, else by its label (the editor's stage list buttons).
+                    var button = Buttons().FirstOrDefault(b => b.name == string.Join(" ", args)) ?? Buttons().FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == string.Join(" ", args));
                     output.WriteLine(button != null && button.Click() ? "clicked" : "no such active button");
                     Engine.Frame();
                     break;
@@ -128,6 +129,16 @@ namespace Host
                     break;
                 case "scene":
                     output.WriteLine(Engine.ActiveScene);
+                    break;
+                case "editor":
+                    Start("MapGenerate");
+                    break;
+                case "stages":
+                    // The editor's open stage list; a red button is a stage with no solution.
+                    foreach (var stage in Engine.FindAll<StageListTab>().SelectMany(t => t.GetComponentsInChildren<Button>()).Where(b => b.GetComponentInChildren<Text>() != null))
+                    {
+                        output.WriteLine(stage.GetComponentInChildren<Text>().text + (stage.GetComponent<Image>().color == Color.red ? " (no solution)" : ""));
+                    }
                     break;
                 default:
                     output.WriteLine("unknown command");

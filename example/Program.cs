@@ -12,7 +12,7 @@ namespace Host
             Scenes.Install();
             var commands = new Commands(Console.Out);
             commands.Start(args.Length > 0 ? args[0] : "LobbyScene");
-            Console.WriteLine("Commands: buttons, click NAME, type NAME TEXT, tap X Y, rtap X Y, drag X1 Y1 X2 Y2 ..., wait SECONDS, board, lobby, texts, scene, quit");
+            Console.WriteLine("Commands: buttons, click NAME, type NAME TEXT, tap X Y, rtap X Y, drag X1 Y1 X2 Y2 ..., pan X1 Y1 X2 Y2, zoom D, camera, wait SECONDS, board, lobby, stages, texts, scene, editor, quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {

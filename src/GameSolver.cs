@@ -14,6 +14,7 @@ public class GameSolver : MonoBehaviour
 
     private Dictionary<Vector2Int, TileObject> tileObjectDic;
     private Dictionary<Vector2Int, RoadTile> roadDic;
+    private Dictionary<Vector2Int, TileScript> tiles;
 
     
 
@@ -32,10 +33,12 @@ public class GameSolver : MonoBehaviour
 
     /// <summary>
     /// Returns at most 11 solutions, because the search stops only after the count passes 10; each
-    /// solution is a snapshot list of the road tiles in use at that moment.
+    /// solution is a snapshot list of the road tiles in use at that moment, copied with their
+    /// directions fixed, since the search goes on relinking its own tiles.
     /// </summary>
-    public List<List<RoadTile>> SolveGame(Truck truck, Dictionary<Vector2Int, TileObject> _tileObjectDic,Vector2Int endPos,Vector2Int endOuterPos,int width,int height)
+    public List<List<RoadTile>> SolveGame(Truck truck, Dictionary<Vector2Int, TileObject> _tileObjectDic,Vector2Int endPos,Vector2Int endOuterPos,int width,int height, Dictionary<Vector2Int, TileScript> _tiles)
     {
+        tiles = _tiles;
         Vector2Int startPos = truck.Pos;
         Vector2Int truckMove = truck.Pos;
         GameLogic gameLogic = new GameLogic();
@@ -72,21 +75,21 @@ public class GameSolver : MonoBehaviour
             bool valid = false;
             
             gameLogic.Rungame(truck, tileObjectDic, roadDic, endOuterPos, false);
-            // A member at the end position is never expanded; it is removed whether or not the run
-            // cleared, so the search backtracks.
+            // A member at the end position is never expanded; whether or not the run cleared, it is
+            // unlinked from the road before it (the fixed end road stays), so the search backtracks.
             if (ele.road.Pos == endPos)
             {
                 if (gameLogic.gameClear)
                 {
                     Debug.Log("clear!");
-                    answerList.Add(roadDic.Values.Select(a => a).ToList());
+                    answerList.Add(MapGenerator.MakeSolutionToRoadDic(roadDic.Values.Select(a => new SolutionRoad(a.Pos, a.DirFrom, a.DirTo)).ToList()).Values.ToList());
                     if (answerList.Count > 10)
                     {
                         Debug.Log("Over 10 Answer");
                         break;
                     }
                 }
-                roadDic.Remove(ele.road.Pos);
+                ele.road.DisconnectAll();
                 continue;
             }
 
@@ -104,6 +107,8 @@ public class GameSolver : MonoBehaviour
                 Vector2Int nextPos = ele.road.Pos + isDir.ToVector2Int();
 
                 if (nextPos.x >= width || nextPos.x < 0 || nextPos.y >= height || nextPos.y < 0) { continue; }
+                // Water tiles take no road.
+                if (!tiles[nextPos].CanMakeRoad) { continue; }
 
                 // A road already connected on all sides cannot take another link.
                 if (roadDic.ContainsKey(nextPos) && roadDic[nextPos].IsFullyConnected) { continue; }

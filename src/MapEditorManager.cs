@@ -859,13 +859,14 @@ public class MapEditorManager : MonoBehaviour
                     var dirFrom = behaviour.DirFrom.GetRight();
                     var nextPos = new Vector2Int(-1,-1);
 
-                    // The tunnel entrance rotates one step right per click. At Down the tunnel
+                    // The tunnel entrance rotates one step right per click. Back at Up the tunnel
                     // is removed instead, which ends the cycle. nextPos is read before removal
                     // because the object is gone afterwards.
-                    if (dirFrom == RoadDirection.Down)
+                    if (dirFrom == RoadDirection.Up)
                     {
                         nextPos = behaviour.NextPos;
                         tileMap.RemoveTileObjectAtIfExists(behaviour.Pos);
+                        behaviour = null;
                     }
                     else
                     {

@@ -25,7 +25,7 @@ public class MapSerializer
     /// </summary>
     readonly Regex widthHeight = new Regex(@"(<MapWidth>)(\d*)(<\/MapWidth>\s*<MapHeight>)(\d*)(<\/MapHeight>)");
     readonly Regex posXY = new Regex(@"(<x>)(\d*)(<\/x>\s*<y>)(\d*)(<\/y>)");
-    readonly Regex paramDirFrom = new Regex(@"(<paramName>dirFrom<\/paramName>\s*<value>)(\d*)(<\/value>)");
+    readonly Regex paramDirFrom = new Regex(@"(<paramName>(?:dirFrom|dirTo)<\/paramName>\s*<value>)(\d*)(<\/value>)");
     readonly Regex paramXY = new Regex(@"(<paramName>x<\/paramName>\s*<value>)(\d*)(<\/value>\s*<\/InnerInfoData>\s*<InnerInfoData>\s*<paramName>y<\/paramName>\s*<value>)(\d*)(<\/value>)");
     readonly Regex solutionRoadDir = new Regex(@"(<SolutionRoad dirFrom="")(\w*)("" dirTo="")(\w*)("">)");
 
@@ -220,8 +220,8 @@ public class MapSerializer
         // paramXY matches only when an x parameter is followed directly by a y parameter; an x or
         // y value on its own is left unchanged.
         text = paramXY.Replace(text, TurnMatch);
-        // dirFrom is stored as the integer value of the enum, and each direction is turned one
-        // step clockwise; any other value becomes None.
+        // dirFrom and dirTo (a curve's other end) are stored as the integer value of the enum, and
+        // each direction is turned one step clockwise; any other value becomes None.
         text = paramDirFrom.Replace(text, (Match m) => {
             RoadDirection curDir = (RoadDirection)int.Parse(m.Groups[2].Value);
             RoadDirection dir = RoadDirection.None;

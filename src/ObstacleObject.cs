@@ -23,7 +23,6 @@ public class ObstacleObject : TileObject
 
     protected override void UpdateInfo(TileObjectInfo info, Vector2Int pos)
     {
-        ObjectType = TileObjectType.Obstacle;
         typeNum = info.GetParam("type");
         angle = info.GetParam("angle");
         this.pos = pos;

@@ -35,8 +35,9 @@ public class StageValidChecker : MonoBehaviour
         foreach (var stage in stages)
         {
             // The waits of one frame give the loaded stage and the started game a frame to set up
-            // before the next step runs.
-            var editor = FindObjectOfType<MapEditorManager>();
+            // before the next step runs; the editor scene, reloaded after a closed stage, is waited for.
+            MapEditorManager editor;
+            while ((editor = FindObjectOfType<MapEditorManager>()) == null) yield return null;
             editor.LoadStage(stage);
             yield return null;
             editor.StartGame();

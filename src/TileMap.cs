@@ -673,11 +673,10 @@ public class TileMap
 
         bool isTileWater = tiles[pos] is TileWater;
 
-        // The tile is recreated in place with the same water type, so prefab changes are applied
-        // without losing water cells.
+        // The tile is recreated in place as the other kind: water becomes land and land water.
         RemoveTileOnly(pos);
 
-        AddNewTile(pos, forEditor, isTileWater);
+        AddNewTile(pos, forEditor, !isTileWater);
 
         tileObjRemoved = false; // 외부에서 판정을 위해 변경
 

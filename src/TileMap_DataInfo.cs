@@ -48,14 +48,15 @@ public class MapInfo : MapInfoBase
 
     public override int Version => 1;
     /// <summary>
-    /// Builds the list once, from the two parallel lists. TileObjectPos must be at least as long as
-    /// TileObjectInfo. Each packed int gives the object type and its parameters.
+    /// Builds the list once, from the two parallel lists, after they are read (null before: the XML
+    /// reader asks for it first). TileObjectPos must be at least as long as TileObjectInfo. Each
+    /// packed int gives the object type and its parameters.
     /// </summary>
     public override List<TileObjectInfo> TileObjects
     {
         get
         {
-            if (tileObjects == null)
+            if (tileObjects == null && TileObjectInfo != null)
             {
                 tileObjects = new List<TileObjectInfo>();
                 for (int i = 0; i < TileObjectInfo.Count; ++i)
@@ -73,13 +74,14 @@ public class MapInfo : MapInfoBase
     }
 
     /// <summary>
-    /// The old format has only water positions, so each tile gets a water count of 1.
+    /// The old format has only water positions, so each tile gets a water count of 1 (null until
+    /// they are read).
     /// </summary>
     public override List<TileInfo> Tiles
     {
         get
         {
-            if(tiles == null)
+            if(tiles == null && WaterPos != null)
             {
                 tiles = new List<TileInfo>();
                 for (int i = 0; i < WaterPos.Count; ++i)

@@ -26,6 +26,8 @@ namespace Tests
             GlobalVariables.SpeedMode = GlobalVariables.TruckSpeedMode.Slow;
             GlobalVariables.CurrentGameMode = GlobalVariables.GameMode.RealGame;
             GlobalVariables.TutorialInitiated = false;
+            GlobalVariables.SelectedChapterName = "";
+            GlobalVariables.StageIndex = -1;
             UserDataManager.ClearCache();
             // As at a new start of the program: no cached art or loaded tables from an earlier game.
             ((System.Collections.IDictionary)typeof(ResourceHolder).GetField("holdedResource", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
