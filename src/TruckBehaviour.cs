@@ -70,22 +70,12 @@ public class TruckBehaviour : MonoBehaviour
 
     public void InitUI(WaterUI uiPrefab, Canvas mainCanvas)
     {
+        truck.TruckUI = truck.TruckUI.Remake(uiPrefab, mainCanvas, truck.WaterHolder.Max, transform.position);
         if (truck.TruckUI != null)
         {
-            Destroy(truck.TruckUI.gameObject);
+            truck.TruckUI.gameObject.SetActive(modelVisible);
         }
-        truck.TruckUI = null;
-
-        if (uiPrefab == null || mainCanvas == null)
-        {
-            return;
-        }
-
-        truck.TruckUI = Instantiate(uiPrefab, mainCanvas.transform);
-        truck.TruckUI.BuildCells(truck.WaterHolder.Max);
-        truck.TruckUI.gameObject.SetActive(modelVisible);
         RefreshUI();
-        UpdateUIPosition();
     }
 
     private void LateUpdate()

@@ -180,21 +180,8 @@ public class WaterDestinationBehaviour : TileObjectBehaviour
 
     public override void initUI(WaterUI uiPrefab, Canvas mainCanvas)
     {
-        if (waterUI != null)
-        {
-            Destroy(waterUI.gameObject);
-        }
-        waterUI = null;
-
-        if (uiPrefab == null || mainCanvas == null || Destination == null)
-        {
-            return;
-        }
-
-        waterUI = Instantiate(uiPrefab, mainCanvas.transform);
-        waterUI.BuildCells(Destination.Require);
+        waterUI = waterUI.Remake(Destination == null ? null : uiPrefab, mainCanvas, Destination == null ? 0 : Destination.Require, transform.position);
         RefreshUI();
-        waterUI.FollowWorldPos(transform.position);
     }
 
     /// <summary>

@@ -164,21 +164,8 @@ public class WaterSourceBehaviour : TileObjectBehaviour
 
     public override void initUI(WaterUI uiPrefab, Canvas mainCanvas)
     {
-        if (waterUI != null)
-        {
-            Destroy(waterUI.gameObject);
-        }
-        waterUI = null;
-
-        if (uiPrefab == null || mainCanvas == null || Source == null)
-        {
-            return;
-        }
-
-        waterUI = Instantiate(uiPrefab, mainCanvas.transform);
-        waterUI.BuildCells(Source.Max);
+        waterUI = waterUI.Remake(Source == null ? null : uiPrefab, mainCanvas, Source == null ? 0 : Source.Max, transform.position);
         RefreshUI();
-        waterUI.FollowWorldPos(transform.position);
     }
 
     private void RefreshUI()

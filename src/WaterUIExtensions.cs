@@ -12,6 +12,27 @@ public static class WaterUIExtensions
     private static readonly Color emptySlotColor = new Color(0.3f, 0.3f, 0.3f, 0.5f);
 
     /// <summary>
+    /// Destroys the old UI (null allowed) and makes a new one on the canvas with cells for count
+    /// units, over worldPos; null when there is no prefab or canvas.
+    /// </summary>
+    public static WaterUI Remake(this WaterUI old, WaterUI prefab, Canvas canvas, int count, Vector3 worldPos)
+    {
+        if (old != null)
+        {
+            Object.Destroy(old.gameObject);
+        }
+        if (prefab == null || canvas == null)
+        {
+            return null;
+        }
+
+        var ui = Object.Instantiate(prefab, canvas.transform);
+        ui.BuildCells(count);
+        ui.FollowWorldPos(worldPos);
+        return ui;
+    }
+
+    /// <summary>
     /// Rebuilds the cells for a holder of count units, so a second call (the editor's truck
     /// capacity) replaces the first set.
     /// </summary>
