@@ -43,27 +43,12 @@ public class UnderpassTileBehaviour : TileObjectBehaviour
     }
 
     /// <summary>
-    /// Left is the model's unrotated facing, as for the other gimmick models (TrampolineBehaviour).
+    /// Left is the model's unrotated facing, as for the other gimmick models (TrampolineBehaviour):
+    /// a quarter turn less than the road angle, which starts at Down.
     /// </summary>
     private void RotateModel(RoadDirection dir)
     {
-        transform.localRotation = Quaternion.identity;
-        switch (dir)
-        {
-            case RoadDirection.Left:
-                {
-                }
-                break;
-            case RoadDirection.Up:
-                transform.Rotate(Vector3.up, 90);
-                break;
-            case RoadDirection.Right:
-                transform.Rotate(Vector3.up, 180);
-                break;
-            case RoadDirection.Down:
-                transform.Rotate(Vector3.up, 270);
-                break;
-        }
+        transform.localRotation = dir == RoadDirection.None ? Quaternion.identity : Quaternion.Euler(0, dir.GetDirAngle() - 90f, 0);
     }
 
     /// <summary>
