@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheCloudCopyBringsUnlocksBackOnANewDevice()
+        public void TheCloudCopyBringsClearsAndUnlocksBackOnANewDevice()
         {
             var game = new Game();
             game.OpenFirstStage();
@@ -121,7 +121,9 @@ namespace Tests
             File.Delete(Path.Combine(game.SaveFolder, "PlayerPrefs.json"));
 
             var again = new Game(saveFolder: game.SaveFolder);
-            Assert.Contains("main1.stage2: open", again.Run("lobby"));
+            var lobby = again.Run("lobby");
+            Assert.Contains("main1.stage1: cleared", lobby);
+            Assert.Contains("main1.stage2: open", lobby);
         }
 
         [Fact]

@@ -22,13 +22,21 @@ namespace IsoLobby
             yield return FindObjectOfType<ResourceLoader>().WaitForLoad();
 
             var player = GlobalVariables.PlayerInfo;
+            var holder = ChapterDataHolder.Instance;
+            // MergeClears merges only chapters held here, so each chapter gets its clear entries first.
+            for (int i = 0; i < holder.MainChapterCount; i++)
+            {
+                foreach (var chapter in new[] { holder.GetMainChapterData(i), holder.GetPrimeChapterInMainChapter(i) })
+                {
+                    player.IsStageClear(chapter.ChapterFileName, chapter.Stages.Count - 1);
+                }
+            }
             foreach (var pair in SoldeFen.GPGSManager.Instance.LoadCloud())
             {
                 player.MergeEncryptDataAndSave(pair.Key, pair.Value);
             }
             player.SaveAllPlayerData();
 
-            var holder = ChapterDataHolder.Instance;
             for (int i = 0; i < holder.MainChapterCount && i < mainChapters.Count; i++)
             {
                 InitCell(mainChapters[i], holder.GetMainChapterData(i).ChapterFileName, primeChapters[i], true);
