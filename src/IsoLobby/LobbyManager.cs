@@ -24,12 +24,9 @@ namespace IsoLobby
             var player = GlobalVariables.PlayerInfo;
             var holder = ChapterDataHolder.Instance;
             // MergeClears merges only chapters held here, so each chapter gets its clear entries first.
-            for (int i = 0; i < holder.MainChapterCount; i++)
+            foreach (var chapter in holder.ChapterDataDic.Values)
             {
-                foreach (var chapter in new[] { holder.GetMainChapterData(i), holder.GetPrimeChapterInMainChapter(i) })
-                {
-                    player.IsStageClear(chapter.ChapterFileName, chapter.Stages.Count - 1);
-                }
+                player.IsStageClear(chapter.ChapterFileName, chapter.Stages.Count - 1);
             }
             foreach (var pair in SoldeFen.GPGSManager.Instance.LoadCloud())
             {
