@@ -108,7 +108,7 @@ public class TruckBehaviour : MonoBehaviour
         inTunnel = false;
         tunnelOffset = 0;
         SetModelVisible(true);
-        SetJets(false);
+        jets.SetPlaying(false);
         // The launch after a clear hides the UI on its own.
         if (truck.TruckUI != null)
         {
@@ -426,7 +426,7 @@ public class TruckBehaviour : MonoBehaviour
         Vector3 sky = ground + Vector3.up * landingHeight;
 
         AudioManager.Instance.PlayRobotLanding();
-        SetJets(true);
+        jets.SetPlaying(true);
 
         float timer = 0;
         while (timer < landingTime)
@@ -440,7 +440,7 @@ public class TruckBehaviour : MonoBehaviour
         }
         transform.position = ground;
         atTileCenter = true;
-        SetJets(false);
+        jets.SetPlaying(false);
         UpdateUIPosition();
     }
 
@@ -455,7 +455,7 @@ public class TruckBehaviour : MonoBehaviour
             truck.TruckUI.gameObject.SetActive(false);
         }
         AudioManager.Instance.PlayRobotLaunch();
-        SetJets(true);
+        jets.SetPlaying(true);
 
         float top = transform.position.y + launchHeight;
         float speed = 0;
@@ -467,7 +467,7 @@ public class TruckBehaviour : MonoBehaviour
             transform.position += Vector3.up * move;
             yield return null;
         }
-        SetJets(false);
+        jets.SetPlaying(false);
     }
 
     /// <summary>
@@ -523,25 +523,6 @@ public class TruckBehaviour : MonoBehaviour
         if (truck != null && truck.TruckUI != null)
         {
             truck.TruckUI.gameObject.SetActive(flag);
-        }
-    }
-
-    private void SetJets(bool flag)
-    {
-        if (jets == null)
-        {
-            return;
-        }
-        foreach (var jet in jets)
-        {
-            if (flag)
-            {
-                jet.Play();
-            }
-            else
-            {
-                jet.Stop();
-            }
         }
     }
 }

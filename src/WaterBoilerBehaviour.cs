@@ -32,7 +32,7 @@ public class WaterBoilerBehaviour : TileObjectBehaviour
         {
             boilAnimation.Stop();
         }
-        SetSteam(false);
+        steam.SetPlaying(false);
     }
 
     /// <summary>
@@ -44,27 +44,8 @@ public class WaterBoilerBehaviour : TileObjectBehaviour
         {
             boilAnimation.Play();
         }
-        SetSteam(true);
+        steam.SetPlaying(true);
         yield return new WaitForSeconds(ResourceAnimator.MaxTime * 2);
-        SetSteam(false);
-    }
-
-    private void SetSteam(bool flag)
-    {
-        if (steam == null)
-        {
-            return;
-        }
-        foreach (var particle in steam)
-        {
-            if (flag)
-            {
-                particle.Play();
-            }
-            else
-            {
-                particle.Stop();
-            }
-        }
+        steam.SetPlaying(false);
     }
 }
