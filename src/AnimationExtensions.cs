@@ -78,12 +78,12 @@ public static class AnimationExtensions
 
             progressTime += deltaTime;
             animation.Play();
-            currState.normalizedTime = 1 - progressTime / currState.length;
+            currState.normalizedTime = Mathf.Max(0F, 1 - progressTime / currState.length);
 
             animation.Sample();
             animation.Stop();
 
-            // Jumps to the first frame so the clip ends exactly at its start pose, even if the
+            // The time is held at the first frame, so the last sample is the start pose even if the
             // last frame stepped past it.
             if (progressTime >= clip.length)
             {

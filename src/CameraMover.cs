@@ -76,10 +76,10 @@ public class CameraMover : MonoBehaviour
 
     private void Start()
     {
-        // A default Bounds sits at the origin with zero size, so the world origin always ends up
-        // inside the encapsulated box.
-        bounds = new Bounds();
-        foreach (var c in gameObjectsBounds.GetComponentsInChildren<Collider>())
+        // Starts from the first collider's box, so the world origin is not taken in.
+        var colliders = gameObjectsBounds.GetComponentsInChildren<Collider>();
+        bounds = colliders.Length > 0 ? colliders[0].bounds : new Bounds();
+        foreach (var c in colliders)
         {
             bounds.Encapsulate(c.bounds);
         }
@@ -166,7 +166,7 @@ public class CameraMover : MonoBehaviour
         var overStretching = clampedPos - pos;
 
         if(Mathf.Abs(overStretching) > 0.1f)
-            pos -= RubberDelta(overStretching, clampedPos, zoomOverStretch);
+            pos = clampedPos - RubberDelta(overStretching, clampedPos, zoomOverStretch);
         cam.orthographicSize = pos;
         AdjustPanelPos();
     }
@@ -179,7 +179,7 @@ public class CameraMover : MonoBehaviour
         var centerPoint = centerRay.GetPoint(distance);
 
         var diff = targetPos - centerPoint;
-        diff = cam.transform.InverseTransformPoint(diff);
+        diff = cam.transform.InverseTransformDirection(diff);
         diff.z = 0;
         if (!x)
             diff.x = 0;

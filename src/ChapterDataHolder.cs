@@ -88,12 +88,11 @@ public class ChapterDataHolder
     public Dictionary<string, string> PrimeChapterNameDic = new Dictionary<string, string>();
 
     /// <summary>
-    /// Setting instance here, before loading, means Instance returns this object even while its
-    /// lists are still being filled.
+    /// Does not publish itself: Instance and LoadInstanceAsync set instance once the lists are
+    /// filled.
     /// </summary>
     private ChapterDataHolder(bool autoLoad)
     {
-        instance = this;
         if(autoLoad)
         {
             LoadAllChapterInTable();

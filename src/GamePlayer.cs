@@ -569,12 +569,12 @@ public class GamePlayer : MonoBehaviour
                 break;
             case PlayerItem.Clear:
                 ImmediateClear();
-                break;
+                // ImmediateClearAnim is retired and clears nothing, so the item is kept.
+                return false;
             default:
                 return false;
         }
-        // An item is taken only after a use that was accepted. The Clear case always reaches this
-        // point, even when ImmediateClear returned early.
+        // An item is taken only after a use that was accepted.
         GlobalVariables.PlayerInfo.UseItem(item);
         GlobalVariables.PlayerInfo.SaveItems();
         return true;
@@ -629,7 +629,7 @@ public class GamePlayer : MonoBehaviour
 
     public void AddAllHints()
     {
-        CreateHintWithAnimation(mapInfo.SolutionList.Count);
+        CreateHintWithAnimation(mapInfo.SolutionList.Count - hintCount);
     }
 
     public float hintRoadDelay = 0.4f;
@@ -1120,7 +1120,8 @@ public class GamePlayer : MonoBehaviour
 
     public void CloseStage()
     {
-        if (isClosing)
+        // Once a button has started the scene load, closing would stop it halfway.
+        if (isClosing || alreadyLoadScene)
             return;
         isClosing = true;
         AudioManager.Instance.PlayUIButtonClick();

@@ -9,6 +9,8 @@ public class HintPopup : MonoBehaviour
 
     public void Open()
     {
+        // A close still running from before would hide the popup again.
+        StopAllCoroutines();
         gameObject.SetActive(true);
         imageAnim.Play("Tutorial_Open");
         // IsOpening turns true at once, not when the open clip ends.

@@ -593,8 +593,8 @@ public class PlayerData
     }
 
     /// <summary>
-    /// Chapters absent from the cloud data count as 0, so a local -1 becomes 0 and the chapter
-    /// unlocks; cloud-only chapters are dropped.
+    /// Chapters absent from the cloud data keep their local value, so a locked chapter stays
+    /// locked; cloud-only chapters are dropped.
     /// </summary>
     private void MergeLocks(Dictionary<string, int> data)
     {
@@ -603,7 +603,7 @@ public class PlayerData
         foreach (var key in chapterStageLockIndexes.Keys)
         {
             var a = chapterStageLockIndexes[key];
-            var b = data.GetValueOrDefault(key, 0);
+            var b = data.GetValueOrDefault(key, a);
 
             merge[key] = Mathf.Max(a, b);
         }

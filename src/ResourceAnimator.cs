@@ -37,7 +37,7 @@ public class ResourceAnimator : MonoBehaviour
     public IEnumerator TransitRootToDest(Transform cargoT)
     {
         Vector3 sPos = transform.position;
-        Quaternion sRot = transform.localRotation;
+        Quaternion sRot = transform.rotation;
 
         float timer = MaxTime;
         Vector3 dPos = cargoT.position;
@@ -53,14 +53,14 @@ public class ResourceAnimator : MonoBehaviour
             transform.position = Vector3.Lerp(dPos, sPos, timer / MaxTime);
             if (timer >= MaxTime / 2f)
             {
-                transform.localRotation = Quaternion.Lerp(dRot, sRot, (timer - (MaxTime / 2f)) / (MaxTime / 2f));
+                transform.rotation = Quaternion.Lerp(dRot, sRot, (timer - (MaxTime / 2f)) / (MaxTime / 2f));
             }
             yield return null;
         }
 
         // Snaps to the exact target because the last frame's step can overshoot zero.
         transform.position = dPos;
-        transform.localRotation = dRot;
+        transform.rotation = dRot;
 
         yield return null;   // 1 frame wait
         yield return new WaitForSeconds(0.05f); // for feel

@@ -102,11 +102,11 @@ public class SoundManager : SoldeFen.SSingleton<SoundManager>, ISerializationCal
     dict.Clear();
     for (int i = 0; i < Sound.Length; i++)
     {
-      // Empty or duplicate keys are renamed "key" plus the index so Add never throws; a second
-      // "jump" at index 4 becomes "key4".
-      if (string.IsNullOrEmpty(Sound[i].key) || dict.ContainsKey(Sound[i].key))
+      // Empty or duplicate keys are renamed "key" plus the index, or the next free number after
+      // it, so Add never throws; a second "jump" at index 4 becomes "key4".
+      for (int n = i; string.IsNullOrEmpty(Sound[i].key) || dict.ContainsKey(Sound[i].key); n++)
       {
-        Sound[i].key = string.Format("key{0}", i);
+        Sound[i].key = string.Format("key{0}", n);
       }
       dict.Add(Sound[i].key, Sound[i].sound);
     }

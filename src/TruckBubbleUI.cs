@@ -75,8 +75,10 @@ public class TruckBubbleUI : MonoBehaviour
 
     void ShowBubbleClear(bool perfect)
     {
-        // The perfect-clear line is chosen whatever value perfect holds.
-        ShowTextPerfectClear();
+        if (perfect)
+            ShowTextPerfectClear();
+        else
+            ShowTextClear();
         StartAnim(BeginShowBubble());
     }
 

@@ -1,7 +1,8 @@
 /*
  * Shows the tutorial picture for the selected chapter and stage, then reveals a close button after
  * one second; clicking it plays the button and closing animations in turn before hiding the popup
- * and raising OnClosed. The isOpening flag blocks Close until the button has appeared.
+ * and raising OnClosed. The isOpening flag blocks Close until the button has appeared and once
+ * the close has begun.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +29,7 @@ public class TutorialPopup : MonoBehaviour
 
     private void Init()
     {
+        closeButton.onClick.RemoveAllListeners();
         closeButton.onClick.AddListener(() =>
         {
             AudioManager.Instance.PlayUIButtonClick();
@@ -48,12 +50,13 @@ public class TutorialPopup : MonoBehaviour
 
     public void Close()
     {
-        // Clicks are ignored while the open sequence runs; isOpening clears only once the delayed
-        // button appears.
+        // Clicks are ignored while the open or close sequence runs; isOpening clears only once the
+        // delayed button appears.
         if (isOpening)
         {
             return;
         }
+        isOpening = true;
         StartCoroutine(CloseCoroutine());
     }
 

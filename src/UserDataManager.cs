@@ -51,7 +51,7 @@ public class UserDataManager
 						double now = (System.DateTime.UtcNow - foo).TotalSeconds;
 
 						uniqueID = Application.systemLanguage + string.Format("{0:X}", Convert.ToInt64(now)) 
-						+ string.Format("{0:X}", Convert.ToInt32(Time.time*1000000)) 
+						+ string.Format("{0:X}", Convert.ToInt64(Time.time*1000000)) 
 						+ string.Format("{0:X}", random.Next(1000000000));
 						
 						Debug.Log("Generated Unique ID: " + uniqueID);

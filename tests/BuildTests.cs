@@ -87,5 +87,21 @@ namespace Tests
             Assert.Equal(tile.x, truck.x, 3);
             Assert.Equal(tile.z, truck.z, 3);
         }
+
+        [Fact]
+        public void ACargoModelOnATurnedTruckEndsTurnedAsItsTarget()
+        {
+            var game = new Game();
+            game.OpenFirstStage();
+            var truck = new GameObject("truck");
+            truck.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var cargo = new GameObject("cargo").AddComponent<ResourceAnimator>();
+            cargo.transform.SetParent(truck.transform);
+            var target = new GameObject("destination").transform;
+            target.position = new Vector3(3, 0, 0);
+            cargo.StartCoroutine(cargo.TransitRootToDest(target));
+            game.Run("wait 1");
+            Assert.Equal(target.rotation.eulerAngles.y, cargo.transform.rotation.eulerAngles.y, 1);
+        }
     }
 }

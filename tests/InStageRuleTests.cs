@@ -31,13 +31,13 @@ namespace Tests
         }
 
         [Fact]
-        public void CloudLocksTakeTheHigherIndexAndAChapterMissingThereOpens()
+        public void CloudLocksTakeTheHigherIndexAndAChapterMissingThereStaysLocked()
         {
             new Game();
             var player = GlobalVariables.PlayerInfo;
             player.MergeEncryptDataAndSave(nameof(PlayerData.chapterStageLockIndexes), Encrypted(new Dictionary<string, int> { { "Chapter1", 2 } }));
             Assert.Equal(2, player.chapterStageLockIndexes["Chapter1"]);
-            Assert.Equal(0, player.chapterStageLockIndexes["Chapter2"]);
+            Assert.Equal(-1, player.chapterStageLockIndexes["Chapter2"]);
         }
 
         [Fact]
@@ -80,6 +80,8 @@ namespace Tests
             UserDataManager.ClearCache();
             Assert.Equal(1L << 40, UserDataManager.GetLong("big"));
 
+            // After 40 minutes of play, the play time in microseconds is past int's range.
+            Engine.Frame(40 * 60f);
             var id = UserDataManager.GetUniqueID();
             UserDataManager.ClearCache();
             Assert.Equal(id, UserDataManager.GetUniqueID());

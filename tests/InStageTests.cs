@@ -48,6 +48,8 @@ namespace Tests
             game.OpenFirstStage();
             game.Run("click hint", "wait 2");
             Assert.Equal(2, GlobalVariables.PlayerInfo.GetItem(PlayerItem.Hint));
+            // All hints at once (the stage check's way) adds only those not shown yet.
+            GamePlayer.Instance.AddAllHints();
             game.Run("click play", "wait 8");
             Assert.Contains("next", game.Run("buttons"));
 
@@ -58,6 +60,11 @@ namespace Tests
             game.Run("click watchAd", "wait 1");
             Assert.Equal(1, GlobalVariables.PlayerInfo.GetItem(PlayerItem.Hint));
             Assert.DoesNotContain("watchAd", game.Run("buttons"));
+
+            // The clear item clears nothing, so it is not taken.
+            GlobalVariables.PlayerInfo.AddItem(PlayerItem.Clear);
+            Assert.False(GamePlayer.Instance.ClickUseItemButton(PlayerItem.Clear));
+            Assert.Equal(1, GlobalVariables.PlayerInfo.GetItem(PlayerItem.Clear));
         }
 
         [Fact]
@@ -74,7 +81,8 @@ namespace Tests
                 "drag 0 1 0 0 1 0 2 0 2 1 2 2 3 2", "click play", "wait 8", "click next", "wait 3",
                 "click tutorialClose", "wait 3", "drag 0 0 1 0 2 0 2 1 2 2 2 3 3 3", "click play", "wait 8");
             Assert.DoesNotContain("next", game.Run("buttons"));
-            game.Run("click lobby", "wait 3");
+            // A close pressed while the lobby button's zoom runs does not stop the way out.
+            game.Run("click lobby", "click close", "wait 3");
             var lobby = game.Run("lobby");
             Assert.Contains("main1: Meadow (Chapter1) open, cleared 3/3", lobby);
             Assert.Contains("main2: Canyon (Chapter2) open", lobby);
@@ -135,11 +143,19 @@ namespace Tests
             var mover = UnityEngine.Object.FindObjectOfType<CameraMover>();
             game.Run("zoom -3");
             Assert.InRange(cam.orthographicSize, mover.minZoom, mover.minZoom * 1.1f);
-            game.Run("zoom 30", "wait 2");
+            game.Run("zoom 30");
+            // Zooming past a clamp is resisted, not pushed further past it.
+            Assert.InRange(cam.orthographicSize, mover.maxZoom * 0.9f, mover.maxZoom);
+            game.Run("wait 2");
             Assert.InRange(cam.orthographicSize, mover.maxZoom * 0.99f, mover.maxZoom * 1.01f);
             var before = cam.transform.position;
             game.Run("pan 540 960 200 600");
             Assert.NotEqual(before, cam.transform.position);
+            // The camera settles with the scene's centre (the origin: no colliders when the stage
+            // starts) under the panel.
+            game.Run("wait 3");
+            var panel = Engine.FindAll<RectTransform>().First(r => r.name == "panel");
+            Assert.InRange(Vector2.Distance(cam.WorldToScreenPoint(Vector3.zero), panel.position), 0f, 10f);
         }
 
         [Fact]

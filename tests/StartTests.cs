@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 namespace Tests
@@ -17,6 +18,17 @@ namespace Tests
             var lobby = game.Run("lobby");
             Assert.Contains("main1.stage1: cleared", lobby);
             Assert.Contains("main1.stage2: open", lobby);
+        }
+
+        [Fact]
+        public void TheChapterTableIsNotHandedOutWhileItStillLoads()
+        {
+            new Game();
+            typeof(ChapterDataHolder).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // One step of the loader that the lobby runs across frames.
+            var load = ChapterDataHolder.LoadInstanceAsync(chapters => { chapters.MoveNext(); return null; });
+            load.MoveNext();
+            Assert.NotNull(ChapterDataHolder.Instance.StageUnlockData);
         }
     }
 }
