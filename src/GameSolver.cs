@@ -137,6 +137,7 @@ public class GameSolver : MonoBehaviour
             // A member with no direction left is removed, undoing its road before backtracking.
             if (!valid)
             {
+                ele.road.DisconnectAll();
                 roadDic.Remove(ele.road.Pos);
             }
         }
@@ -187,7 +188,8 @@ public class GameSolver : MonoBehaviour
         }
 
         IMovableTile tile = GetMovableTileOnPos(pos);
-        if(tile == null)
+        bool isNew = tile == null;
+        if(isNew)
         {
             // The solver creates new road tiles here; the tiles in roadDic exist only for this
             // search.
@@ -196,7 +198,8 @@ public class GameSolver : MonoBehaviour
             tile = rt;
             result = true;
         }
-        // A link counts only if both tiles accept it; a one-sided link is undone.
+        // A link counts only if both tiles accept it; a one-sided link is undone, with a road made
+        // for it.
         result &= tile.TryConnect(prev);
         if(prev != null)
         {
@@ -207,6 +210,10 @@ public class GameSolver : MonoBehaviour
         {
             tile.Disconnect(prev);
             prev.Disconnect(tile);
+            if(isNew)
+            {
+                roadDic.Remove(pos);
+            }
         }
         return result;
     }

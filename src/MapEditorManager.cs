@@ -208,13 +208,12 @@ public class MapEditorManager : MonoBehaviour
 
     public void LoadStage(MapInfoBase info)
     {
-        // A null info leaves the serializer's current data in place, but it is still passed on to
-        // GenerateStage.
+        // A null info leaves the serializer's current data and the map in place.
         if(info != null)
         {
             this.serializer.SetMapInfo(info);
+            GenerateStage(info);
         }
-        GenerateStage(info);
     }
 
     void MakeTileObject(TileObjectInfo info, Vector2Int pos)

@@ -63,8 +63,7 @@ public class MapSerializer
             fileName = fileName.Replace(extension, "");
             Debug.Log($"Check {fileName}");
 
-            // MapInfo is tried first; a file that neither serializer accepts is left unchanged and
-            // its reader is never closed.
+            // MapInfo is tried first; a file that neither serializer accepts is left unchanged.
             if (serializer.CanDeserialize(xmlReader))
             {
                 MapInfo info = (MapInfo)serializer.Deserialize(xmlReader);
@@ -88,6 +87,11 @@ public class MapSerializer
                 info.StageName = fileName.ToLower();
                 this.info = info;
                 Serialize(fileName);
+            }
+            else
+            {
+                reader.Close();
+                xmlReader.Close();
             }
         }
     }

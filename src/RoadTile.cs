@@ -236,7 +236,7 @@ public class RoadTile : TileObject
 
     /// <summary>
     /// Pins a direction to an end. When dir already matches To while From is unfixed, the ends are
-    /// swapped so the pinned side becomes From.
+    /// swapped so the pinned side becomes From; with From fixed, To is pinned.
     /// </summary>
     public override bool TryFixConnect(RoadDirection dir)
     {
@@ -254,21 +254,33 @@ public class RoadTile : TileObject
                 roadTo = tmp;
                 FixedDirFrom = dir;
             }
+            else
+            {
+                FixedDirTo = dir;
+            }
 
 
             return true;
         }
 
-        // Filled in this order: open From, open To, unfixed From, unfixed To; returns false only
-        // when both ends are already fixed.
+        // Filled in this order: open From, open To, unfixed From, unfixed To (its neighbour is
+        // unlinked); returns false only when both ends are already fixed.
         if (DirFrom == RoadDirection.None)
             FixedDirFrom = dir;
         else if (DirTo == RoadDirection.None)
             FixedDirTo = dir;
         else if (FixedDirFrom == RoadDirection.None)
+        {
+            roadFrom.Disconnect(this);
+            roadFrom = null;
             FixedDirFrom = dir;
+        }
         else if (FixedDirTo == RoadDirection.None)
+        {
+            roadTo.Disconnect(this);
+            roadTo = null;
             FixedDirTo = dir;
+        }
         else return false;
 
         InvokeChangeRoadDel();

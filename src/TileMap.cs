@@ -578,9 +578,10 @@ public class TileMap
         }
 
         GameLogic gameLogic = new GameLogic();
-        // addAction = false runs the logic as a check only; truck and objects are then reset so
-        // the visible state is unchanged.
-        RunGame(gameLogic, false);
+        // addAction = false runs the logic on the solution's roads as a check only; truck and
+        // objects are then reset so the visible state is unchanged.
+        ResetObjectState();
+        gameLogic.Rungame(truck, tileObjects, solutionMap, endOuterTile.Pos, false);
         var result = gameLogic.gameClear;
 
         // 다시 원복

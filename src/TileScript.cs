@@ -33,14 +33,15 @@ public abstract class TileScript : MonoBehaviour
         {
             return objectBehaviour;
         }
-        // Assigning null restores the plain tile; an obstacle behaviour also makes the tile stop
-        // taking clicks.
+        // Assigning null restores the plain tile, taking clicks again; an obstacle behaviour makes
+        // the tile stop taking clicks.
         set
         {
             objectBehaviour = value;
 
             if(objectBehaviour == null)
             {
+                interactableTile = true;
                 ChangeTileEnable(true);
                 return;
             }

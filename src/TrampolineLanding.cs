@@ -24,8 +24,8 @@ public class TrampolineLanding : TeleportableObject
         {
             return false;
         }
-        // The side facing the previous tile is marked connected, then the road on the opposite
-        // side of the landing is joined or drawn.
+        // The side facing the previous tile (the road leaving the landing; none may enter it) is
+        // marked connected, then that tile and the landing are joined both ways.
         RoadDirection roadDir = this.pos.GetDirectionPosTo(prev.GetPos());
         roadConnected[(int)roadDir] = true;
 

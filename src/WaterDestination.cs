@@ -63,9 +63,9 @@ public class WaterDestination : TileObject
 
     public override TileObjectInfo GenerateInfo()
     {
-        // "amount" is not written, so a reloaded tank gets its amount from a missing param.
         TileObjectInfo info = new TileObjectInfo(this.pos, ObjectType);
         info.SetParam("max", waterHolder.Max);
+        info.SetParam("amount", waterHolder.Amount);
         info.SetParam("waterType", (int)waterHolder.WaterType);
         info.SetParam("boiled", waterHolder.IsBoiled == true ? 1 : 0);
         return info;

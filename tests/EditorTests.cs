@@ -107,6 +107,9 @@ namespace Tests
             Assert.Empty(Objects);
             game.Run("type FileName mymap", "click load");
             Assert.Equal(2, Objects.Count);
+            // A name with no map leaves the map as it is.
+            game.Run("type FileName nosuchmap", "click load");
+            Assert.Equal(2, Objects.Count);
 
             // Saved under a chapter stage's name, with no solution: marked red and reported.
             game.Run("type FileName stage1_2", "click save", "click realSave");
@@ -119,6 +122,13 @@ namespace Tests
             Assert.Contains("mymap (no solution)\n", game.Run("click allTab", "stages"));
             game.Run("click mymap");
             Assert.Equal((5, 5), (Map.width, Map.height));
+
+            // A tank that holds water keeps it through a save.
+            var tank = new MapInfoVerB { StageName = "tank", MapWidth = 3, MapHeight = 3, StartPos = V(0, 1), EndPos = V(2, 1), TruckSize = 1 };
+            tank.TileObjects.Add(Obj(TileObjectType.WaterDestination, 1, 0, ("max", 2), ("amount", 1)));
+            MapEditorManager.Instance.LoadStage(tank);
+            game.Run("type FileName tank", "click save", "click load");
+            Assert.Equal(1, At<WaterDestination>(1, 0).Amount);
         }
 
         [Fact]
@@ -219,8 +229,10 @@ namespace Tests
         {
             var game = new Game(null);
             var (hit, star) = (new AudioClip(), new Sprite());
-            new GameObject().AddComponent<SoundManager>().Sound = new[] { new SoundManager.SoundData("hit1", hit) };
+            // A blank key renamed "key2" meets a "key2" already there and goes on to "key3".
+            new GameObject().AddComponent<SoundManager>().Sound = new[] { new SoundManager.SoundData("hit1", hit), new SoundManager.SoundData("key2", null), new SoundManager.SoundData("", hit) };
             SoundManager.Instance.OnAfterDeserialize();
+            Assert.Same(hit, SoundManager.Instance["key3"]);
             SoundManager.Instance.Play("hit{0}", 1, 2);
             Assert.Same(hit, Engine.FindAll<AudioSource>().Single().lastPlayed);
             new GameObject().AddComponent<SpriteManager>().Sprites = new[] { new SpriteManager.SpriteData("star", star) };
