@@ -46,16 +46,16 @@ public class SpriteManager : SoldeFen.SSingleton<SpriteManager>, ISerializationC
 
     /// <summary>
     /// Rebuilds the lookup from the array after loading. A blank or repeated key is renamed to
-    /// "key" plus its index, so the third entry with a blank key becomes "key2", and the new name
-    /// is written back.
+    /// "key" plus its index, or the next free number after it, so the third entry with a blank key
+    /// becomes "key2", and the new name is written back.
     /// </summary>
     public void OnAfterDeserialize()
     {
         dict.Clear();
         for (int i = 0; i < Sprites.Length; i++)
         {
-            if (string.IsNullOrEmpty(Sprites[i].key) || dict.ContainsKey(Sprites[i].key))
-                Sprites[i].key = string.Format("key{0}", i);
+            for (int n = i; string.IsNullOrEmpty(Sprites[i].key) || dict.ContainsKey(Sprites[i].key); n++)
+                Sprites[i].key = string.Format("key{0}", n);
 
             dict.Add(Sprites[i].key, Sprites[i].sprite);
         }

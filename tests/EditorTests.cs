@@ -235,9 +235,9 @@ namespace Tests
             Assert.Same(hit, SoundManager.Instance["key3"]);
             SoundManager.Instance.Play("hit{0}", 1, 2);
             Assert.Same(hit, Engine.FindAll<AudioSource>().Single().lastPlayed);
-            new GameObject().AddComponent<SpriteManager>().Sprites = new[] { new SpriteManager.SpriteData("star", star) };
+            new GameObject().AddComponent<SpriteManager>().Sprites = new[] { new SpriteManager.SpriteData("star", star), new SpriteManager.SpriteData("key2", null), new SpriteManager.SpriteData("", star) };
             SpriteManager.Instance.OnAfterDeserialize();
-            Assert.Equal((star, null), (SpriteManager.Instance["star"], SpriteManager.Instance["moon"]));
+            Assert.Equal((star, null, star), (SpriteManager.Instance["star"], SpriteManager.Instance["moon"], SpriteManager.Instance["key3"]));
 
             var frame = new GameObject("frame", typeof(Text)).AddComponent<FrameCheckUI>();
             var grid = new GameObject("grid").AddComponent<IsoLobby.IsometricGridLayout>();
