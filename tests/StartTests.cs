@@ -1,4 +1,3 @@
-using System.Reflection;
 using Xunit;
 
 namespace Tests
@@ -23,8 +22,8 @@ namespace Tests
         [Fact]
         public void TheChapterTableIsNotHandedOutWhileItStillLoads()
         {
-            new Game();
-            typeof(ChapterDataHolder).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // No scene, so nothing has loaded the table yet.
+            new Game(scene: null);
             // One step of the loader that the lobby runs across frames.
             var load = ChapterDataHolder.LoadInstanceAsync(chapters => { chapters.MoveNext(); return null; });
             load.MoveNext();
