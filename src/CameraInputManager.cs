@@ -131,8 +131,6 @@ public class CameraInputManager : MonoBehaviour
         // fingers pinch in.
         float diff = oldDis - nowDis;
         _mover.Zoom(diff * zoomSpeed);
-        Vector2 nowTouPos = ((tou1.position + tou2.position) / 2);
-        Vector2 diffTouPos = nowTouPos - firstTouchPos;
     }
     private void HandleScrollZoom()
     {

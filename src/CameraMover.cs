@@ -160,14 +160,14 @@ public class CameraMover : MonoBehaviour
     public void Zoom(float delta)
     {
         // Zoom is relative: 240 with delta 0.1 gives 264.
-        var pos = cam.orthographicSize * (1f + delta);
-        var clampedPos = Mathf.Clamp(pos, maxZoom, minZoom);
-        // Non-zero only when pos lies outside [maxZoom, minZoom].
-        var overStretching = clampedPos - pos;
+        var size = cam.orthographicSize * (1f + delta);
+        var clampedSize = Mathf.Clamp(size, maxZoom, minZoom);
+        // Non-zero only when size lies outside [maxZoom, minZoom].
+        var overStretching = clampedSize - size;
 
         if(Mathf.Abs(overStretching) > 0.1f)
-            pos = clampedPos - RubberDelta(overStretching, clampedPos, zoomOverStretch);
-        cam.orthographicSize = pos;
+            size = clampedSize - RubberDelta(overStretching, clampedSize, zoomOverStretch);
+        cam.orthographicSize = size;
         AdjustPanelPos();
     }
 
@@ -238,15 +238,10 @@ public class CameraMover : MonoBehaviour
 
                 var posX = panelForRect.anchoredPosition.x;
                 var posY = panelForRect.anchoredPosition.y;
-                if (offset.x != 0d)
+                if (offset.x != 0)
                 {
-                    float num = posX;
-                    float num2 = num + offset.x;
-                    float smoothTime = elasticity;
-                    float maxSpeed = float.PositiveInfinity;
-                    float deltaTime2 = deltaTime;
                     posX = Mathf.SmoothDamp(
-                        num, num2, ref velocity.x, smoothTime, maxSpeed, deltaTime2);
+                        posX, posX + offset.x, ref velocity.x, elasticity, float.PositiveInfinity, deltaTime);
                     // Speeds under one unit per second are zeroed so motion stops instead of
                     // creeping.
                     if (Mathf.Abs(velocity.x) < 1f)
@@ -265,15 +260,10 @@ public class CameraMover : MonoBehaviour
                     posX += velocity.x * deltaTime;
                 }
 
-                if (offset.y != 0d)
+                if (offset.y != 0)
                 {
-                    float num3 = posY;
-                    float num4 = num3 + offset.y;
-                    float smoothTime = elasticity;
-                    float maxSpeed = float.PositiveInfinity;
-                    float deltaTime2 = deltaTime;
                     posY = Mathf.SmoothDamp(
-                     num3, num4, ref velocity.y, smoothTime, maxSpeed, deltaTime2);
+                     posY, posY + offset.y, ref velocity.y, elasticity, float.PositiveInfinity, deltaTime);
                     if (Mathf.Abs(velocity.y) < 1f)
                     {
                         velocity.y = 0;

@@ -124,7 +124,6 @@ public class GamePlayer : MonoBehaviour
         // back to 1.
         Time.timeScale = speedMode == GlobalVariables.TruckSpeedMode.Fast ? 3 : 1;
         tileMap.RunGame(gameLogic, true);
-        var _ = gameLogic.gameClear;
         StartCoroutine(ActionRoutine());
 
     }
@@ -217,11 +216,11 @@ public class GamePlayer : MonoBehaviour
         // one mid-move.
         scene.allowSceneActivation = false;
 
-        int ddir = 3;
-        Vector3 dir = (Vector2)((RoadDirection)ddir).ToVector2Int();
+        var camDir = RoadDirection.Right;
+        Vector3 dir = (Vector2)camDir.ToVector2Int();
         // The direction is saved so the next stage's StageFromStageCamAnim enters from the
         // matching side.
-        GlobalVariables.StageCamDirection = (RoadDirection)ddir;
+        GlobalVariables.StageCamDirection = camDir;
         Camera cam = Camera.main;
         float timer = 0;
         Vector3 fromPos = cam.transform.localPosition;
@@ -233,8 +232,7 @@ public class GamePlayer : MonoBehaviour
             timer += Time.unscaledDeltaTime;
             // Ease-out curve: 1 + sin((t - 1) * pi / 2) runs from 0 at t = 0 to 1 at t = 1, fast
             // at the start and slowing near the end. At t = 0.5 it gives about 0.29.
-            Vector3 step = Vector3.Lerp(fromPos, toPos, 1+Mathf.Sin((timer / s2sElapsedTime - 1) * Mathf.PI / 2));
-            cam.transform.localPosition = step;
+            cam.transform.localPosition = Vector3.Lerp(fromPos, toPos, 1+Mathf.Sin((timer / s2sElapsedTime - 1) * Mathf.PI / 2));
             yield return null;
         }
         cam.transform.localPosition = toPos;
@@ -260,15 +258,13 @@ public class GamePlayer : MonoBehaviour
         float timer = 0;
         float sSize = Camera.main.orthographicSize;
         float dSize = 250;
-        float curSize = sSize;
         var _sElepsedTime = 0.4f;
         while (timer < _sElepsedTime)
         {
             timer += Time.deltaTime;
             // This uses the same ease-out as the stage-to-stage pan, but on scaled time, so the
             // zoom to 250 runs faster when the time scale is above 1.
-            curSize = Mathf.Lerp(sSize, dSize, 1 + Mathf.Sin((timer / _sElepsedTime - 1) * Mathf.PI / 2));
-            Camera.main.orthographicSize = curSize;
+            Camera.main.orthographicSize = Mathf.Lerp(sSize, dSize, 1 + Mathf.Sin((timer / _sElepsedTime - 1) * Mathf.PI / 2));
             yield return null;
         }
 
@@ -401,12 +397,11 @@ public class GamePlayer : MonoBehaviour
         tileMap.GenerateStartEndRoad();
         SpawnOuter();
 
-        var isChapter1 = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName); 
-        var isWaterClear = mapInfo.WaterClearState != null;
+        var isMainChapter = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName); 
 
         if (GlobalVariables.StageFromLobby)
         {
-            if (isChapter1)
+            if (isMainChapter)
             {
                 AudioManager.Instance.PlayMainBGM();
             }
@@ -424,7 +419,7 @@ public class GamePlayer : MonoBehaviour
         {
             StarImageOff();
         }
-        GamePlayEvents.ScreenView(isChapter1 ? GamePlayEvents.eScreen.Stage : GamePlayEvents.eScreen.PrimeStage, GlobalVariables.SelectedChapterName, GlobalVariables.StageIndex);
+        GamePlayEvents.ScreenView(isMainChapter ? GamePlayEvents.eScreen.Stage : GamePlayEvents.eScreen.PrimeStage, GlobalVariables.SelectedChapterName, GlobalVariables.StageIndex);
 
         if (GlobalVariables.CurrentGameMode == GlobalVariables.GameMode.SandBoxMap)
         {
@@ -464,17 +459,17 @@ public class GamePlayer : MonoBehaviour
             return;
         }
 
-        bool isChapter1 = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName);
+        bool isMainChapter = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName);
         var currChapterName = GlobalVariables.SelectedChapterName; 
-        int currentChapterIndex = isChapter1 ? ChapterDataHolder.Instance.MainChapterNameList.IndexOf(currChapterName) : ChapterDataHolder.Instance.PrimeChapterNameDic.Values.IndexOf(s => s == currChapterName);
+        int currentChapterIndex = isMainChapter ? ChapterDataHolder.Instance.MainChapterNameList.IndexOf(currChapterName) : ChapterDataHolder.Instance.PrimeChapterNameDic.Values.IndexOf(s => s == currChapterName);
 
         // Outer decoration is indexed by main or prime chapter group, then chapter, then stage.
         // Stages with no prefab get random objects fitted to the collider bounds, so the tiles
         // must already be spawned.
-        if(GlobalVariables.OuterPrefabExists[isChapter1 ? 0 : 1][currentChapterIndex][GlobalVariables.StageIndex])
+        if(GlobalVariables.OuterPrefabExists[isMainChapter ? 0 : 1][currentChapterIndex][GlobalVariables.StageIndex])
         {
-            MapOuterObject nextOuter = GlobalVariables.OuterPrefabs[isChapter1 ? 0 : 1][currentChapterIndex][GlobalVariables.StageIndex];
-            outerManager.SpawnObj(nextOuter);
+            MapOuterObject outerPrefab = GlobalVariables.OuterPrefabs[isMainChapter ? 0 : 1][currentChapterIndex][GlobalVariables.StageIndex];
+            outerManager.SpawnObj(outerPrefab);
         }
         else
         {
@@ -607,15 +602,14 @@ public class GamePlayer : MonoBehaviour
 
         // Hint count per use is half the solution, clamped to at least 10 and at most 15, and
         // never more than the roads still hidden. With 40 roads and none shown, half is 20, so 15
-        // are shown. With 12 roads, half is 6, raised to 10. With 3 left, 3 are shown. The names
-        // MAX and MIN are the other way round from how they are used.
+        // are shown. With 12 roads, half is 6, raised to 10. With 3 left, 3 are shown.
         int half = (int)(mapInfo.SolutionList.Count * 0.5f);
-        const int MAX = 10;
-        const int MIN = 15;
+        const int MIN = 10;
+        const int MAX = 15;
         int left = mapInfo.SolutionList.Count - hintCount;
 
-        int hintCnt = Mathf.Max(half, MAX);
-        hintCnt = Mathf.Min(hintCnt, MIN);
+        int hintCnt = Mathf.Max(half, MIN);
+        hintCnt = Mathf.Min(hintCnt, MAX);
         hintCnt = Mathf.Min(hintCnt, left);
 
         AudioManager.Instance.PlayUIButtonClick();
@@ -652,9 +646,9 @@ public class GamePlayer : MonoBehaviour
         UpdateAllUIState();
     }
 
-    private IEnumerator BeginOffsetCoroutine(Action action, float delta)
+    private IEnumerator BeginOffsetCoroutine(Action action, float delay)
     {
-        yield return new WaitForSeconds(delta);
+        yield return new WaitForSeconds(delay);
         action();
     }
 
@@ -732,7 +726,7 @@ public class GamePlayer : MonoBehaviour
             timer += Time.unscaledDeltaTime;
             // Ease-out over sin(t * pi / 2): the camera starts s2sCamDistance away on the x axis
             // along the stored direction and settles at x = 0.
-            float step = Mathf.Lerp(fromX, toX, Mathf.Sin((timer / s2sElapsedTime) * Mathf.PI / (float)2));
+            float step = Mathf.Lerp(fromX, toX, Mathf.Sin((timer / s2sElapsedTime) * Mathf.PI / 2));
             cam.transform.localPosition = new Vector3(step, cam.transform.localPosition.y, 0);
             camMover.MoveCam(false, true);
             yield return null;
@@ -764,15 +758,15 @@ public class GamePlayer : MonoBehaviour
     {
         InputManager.Instance.touchEnable = true;
 
-        var indx = ChapterDataHolder.Instance.PrimeChapterNameDic.Values.IndexOf(s => s == GlobalVariables.SelectedChapterName);
-        var mainIndx = ChapterDataHolder.Instance.MainChapterNameList.IndexOf(GlobalVariables.SelectedChapterName); ;
-        var stageIndx = GlobalVariables.StageIndex;
+        var primeIndex = ChapterDataHolder.Instance.PrimeChapterNameDic.Values.IndexOf(s => s == GlobalVariables.SelectedChapterName);
+        var mainIndex = ChapterDataHolder.Instance.MainChapterNameList.IndexOf(GlobalVariables.SelectedChapterName);
+        var stageIndex = GlobalVariables.StageIndex;
         
-        int ageIndex = 1;
-        int stage = 4;
+        int bubbleChapterIndex = 1;
+        int bubbleStageIndex = 4;
         // The capacity bubble appears only from the stage at index 4 of main chapter index 1
         // onward, in later main chapters, or in prime chapters from index 1 on.
-        if ((mainIndx == -1 && indx >= ageIndex) || (mainIndx > ageIndex || (mainIndx == ageIndex && stageIndx >= stage)))
+        if ((mainIndex == -1 && primeIndex >= bubbleChapterIndex) || (mainIndex > bubbleChapterIndex || (mainIndex == bubbleChapterIndex && stageIndex >= bubbleStageIndex)))
         {
             IngameUIManager.Instance.ShowTruckBubble(tileMap.truck.WaterHolder.Max.ToString());
             yield return new WaitForSeconds(2f);

@@ -40,7 +40,7 @@ public class GameSolver : MonoBehaviour
     {
         tiles = _tiles;
         Vector2Int startPos = truck.Pos;
-        Vector2Int truckMove = truck.Pos;
+        Vector2Int firstRoadPos = truck.Pos;
         GameLogic gameLogic = new GameLogic();
         tileObjectDic = _tileObjectDic;
         List<List<RoadTile>> answerList = new List<List<RoadTile>>();
@@ -48,30 +48,30 @@ public class GameSolver : MonoBehaviour
 
         // The first searched road sits one step along the truck's PrevDir from its position, and
         // the truck's own position gets a fixed road.
-        truckMove += truck.PrevDir.ToVector2Int();
+        firstRoadPos += truck.PrevDir.ToVector2Int();
 
 
-        GenerateStartEndRoad(truckMove, startPos, endPos, endOuterPos);
+        GenerateStartEndRoad(firstRoadPos, startPos, endPos, endOuterPos);
 
-        DfsQueue = new Stack<RoadMember>();
+        DfsStack = new Stack<RoadMember>();
 
         
-        RoadMember ele = new RoadMember(RoadDirection.None, roadDic[truckMove]);
-        DfsQueue.Push(ele);
+        RoadMember ele = new RoadMember(RoadDirection.None, roadDic[firstRoadPos]);
+        DfsStack.Push(ele);
 
         int count = 0;
         // The cap of 1,000,000 pops bounds the search time on open maps; if it is hit, the answers
         // found so far are returned.
-        while (DfsQueue.Count > 0 && count < 1000000)
+        while (DfsStack.Count > 0 && count < 1000000)
         {
             count++;
-            ele = DfsQueue.Pop();
+            ele = DfsStack.Pop();
 
             // Tiles and the truck are reset before each replay, because Rungame changes their
             // state.
-            ResetState(truck, tileObjectDic, truckMove, width, height);
+            ResetState(truck, tileObjectDic, firstRoadPos, width, height);
 
-            RoadDirection isDir = ele.dir;
+            RoadDirection tryDir = ele.dir;
             bool valid = false;
             
             gameLogic.Rungame(truck, tileObjectDic, roadDic, endOuterPos, false);
@@ -96,15 +96,15 @@ public class GameSolver : MonoBehaviour
             // Directions are tried clockwise from where this member stopped last time, ending
             // after Down. ele.dir records the last tried direction so the member resumes after it
             // when popped again.
-            while (isDir != RoadDirection.Down)
+            while (tryDir != RoadDirection.Down)
             {
                 //right
-                isDir = isDir.GetRight();
+                tryDir = tryDir.GetRight();
 
-                if (isDir == RoadDirection.None)
-                    isDir = RoadDirection.Left;
+                if (tryDir == RoadDirection.None)
+                    tryDir = RoadDirection.Left;
 
-                Vector2Int nextPos = ele.road.Pos + isDir.ToVector2Int();
+                Vector2Int nextPos = ele.road.Pos + tryDir.ToVector2Int();
 
                 if (nextPos.x >= width || nextPos.x < 0 || nextPos.y >= height || nextPos.y < 0) { continue; }
                 // Water tiles take no road.
@@ -117,11 +117,11 @@ public class GameSolver : MonoBehaviour
                 //만약 맵의 빈 부분일 경우
                 if (DrawRoadOnEmpty(nextPos, ele.road.Pos))
                 {
-                    ele.dir = isDir;
-                    DfsQueue.Push(ele);
+                    ele.dir = tryDir;
+                    DfsStack.Push(ele);
                     RoadMember newEle = new RoadMember(RoadDirection.None, roadDic[nextPos]);
 
-                    DfsQueue.Push(newEle);
+                    DfsStack.Push(newEle);
                     valid = true;
                     break;
                 }
@@ -143,7 +143,7 @@ public class GameSolver : MonoBehaviour
         }
 
 
-        ResetState(truck, tileObjectDic, truckMove, width, height);
+        ResetState(truck, tileObjectDic, firstRoadPos, width, height);
 
         return answerList;
     }
@@ -249,7 +249,7 @@ public class GameSolver : MonoBehaviour
 
     }
 
-    Stack<RoadMember> DfsQueue = new Stack<RoadMember>();
+    Stack<RoadMember> DfsStack = new Stack<RoadMember>();
 
     private void GenerateStartEndRoad(Vector2Int startPos,Vector2Int startOuterPos, Vector2Int endPos,Vector2Int endOuterPos)
     {

@@ -96,7 +96,7 @@ public class MapOuterManager : MonoBehaviour
 
             bounds.center = pos; cnt++;
 
-        } while (cnt < 1000 && !AnyIntersectsWithInstances(bounds, stage));
+        } while (cnt < 1000 && !IsClearOfStageAndInstances(bounds, stage));
 
         if (cnt == 1000) print("outer spawner looped more than 1000");
         return pos;
@@ -105,7 +105,7 @@ public class MapOuterManager : MonoBehaviour
     Vector3 GetRandomRot()
     {
         int[] rots = new int[] { 0, 90, 180, 270 };
-        var idx = Random.Range(0, 4);
+        var idx = Random.Range(0, rots.Length);
 
         return new Vector3(0, rots[idx], 0);
     }
@@ -114,7 +114,7 @@ public class MapOuterManager : MonoBehaviour
     /// Returns true when the position is free: clear of the stage and of every instance already
     /// placed. Slots not yet filled are null and are skipped.
     /// </summary>
-    bool AnyIntersectsWithInstances(Bounds obj, Bounds stage)
+    bool IsClearOfStageAndInstances(Bounds obj, Bounds stage)
     {
         if (stage.Intersects(obj)) return false;
 

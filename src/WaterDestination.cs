@@ -38,8 +38,8 @@ public class WaterDestination : TileObject
             waterHolder = new WaterStateHolder(info.GetParam("max"), info.GetParam("amount"), (WaterType)info.GetParam("waterType"), false);
         }
         // The boiled flag is stored as an int; any value of 1 or more counts as boiled.
-        bool boiled2 = info.GetParam("boiled") >= 1;
-        waterHolder.Init(info.GetParam("max"), info.GetParam("amount"), (WaterType)info.GetParam("waterType"), boiled2);
+        bool boiled = info.GetParam("boiled") >= 1;
+        waterHolder.Init(info.GetParam("max"), info.GetParam("amount"), (WaterType)info.GetParam("waterType"), boiled);
     }
 
     protected override void InnerResetTileObject()

@@ -112,11 +112,11 @@ public class WaterStateHolder
     {
         // Two empty holders match whatever their type or boil state.
         if(tWater.Amount == 0 && Amount == 0) return true;
-        bool same1 = Amount == tWater.Amount;
-        bool same2 = WaterType == tWater.WaterType;
-        bool same3 = IsBoiled == tWater.IsBoiled;
+        bool sameAmount = Amount == tWater.Amount;
+        bool sameType = WaterType == tWater.WaterType;
+        bool sameBoil = IsBoiled == tWater.IsBoiled;
         
-        return same1 && same2 && same3;
+        return sameAmount && sameType && sameBoil;
     }
 
     public WaterStateInfo GenerateInfo()
