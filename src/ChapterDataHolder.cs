@@ -51,12 +51,12 @@ public class ChapterData
     /// Writes into the project's Assets folder with a path relative to the working directory, so it
     /// only works in the editor.
     /// </summary>
-    public void Serialize(string str)
+    public void Serialize(string fileName)
     {
-        var a = new System.IO.StreamWriter("Assets/Resources/ChapterData/" + str + ".xml");
+        var writer = new System.IO.StreamWriter("Assets/Resources/ChapterData/" + fileName + ".xml");
         var serializer = new XmlSerializer(typeof(ChapterData));
-        serializer.Serialize(a, this);
-        a.Close();
+        serializer.Serialize(writer, this);
+        writer.Close();
     }
 }
 

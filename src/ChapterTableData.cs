@@ -52,11 +52,11 @@ public class ChapterTableData
     {
         ChapterList = new List<ChapterUnlockData>();
     }
-    public void Serialize(string str)
+    public void Serialize(string fileName)
     {
-        var a = new System.IO.StreamWriter("Assets/Resources/ChapterTableData/" + str + ".xml");
+        var writer = new System.IO.StreamWriter("Assets/Resources/ChapterTableData/" + fileName + ".xml");
         var serializer = new XmlSerializer(typeof(ChapterTableData));
-        serializer.Serialize(a, this);
-        a.Close();
+        serializer.Serialize(writer, this);
+        writer.Close();
     }
 }

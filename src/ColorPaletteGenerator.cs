@@ -57,21 +57,21 @@ public class ColorPaletteGenerator : MonoBehaviour
         targetTex.Apply();
         SaveToTemp(targetTex, name);
     }
-    void PaintColor(Texture2D targetTex, int x, int y, int width, int height, Color color)
+    void PaintColor(Texture2D targetTex, int x, int y, int endX, int endY, Color color)
     {
-        for (int i = x; i < width; i++)
+        for (int i = x; i < endX; i++)
         {
-            for (int j = y; j < height; j++)
+            for (int j = y; j < endY; j++)
             {
                 targetTex.SetPixel(i, j, color);
             }
         }
     }
-    void PaintSpecular(Texture2D targetTex, int x, int y, int width, int height, Color color)
+    void PaintSpecular(Texture2D targetTex, int x, int y, int endX, int endY, Color color)
     {
-        for (int i = x; i < width; i++)
+        for (int i = x; i < endX; i++)
         {
-            for (int j = y; j < height; j++)
+            for (int j = y; j < endY; j++)
             {
                 targetTex.SetPixel(i, j, color);
             }
@@ -96,7 +96,7 @@ public class ColorPaletteGenerator : MonoBehaviour
                 }
                 else
                 {
-                    result[r, c] = new Color(0, 0, 0, 1);
+                    result[r, c] = Color.black;
                 }
                 mat++;
             }
@@ -124,12 +124,12 @@ public class ColorPaletteGenerator : MonoBehaviour
                     }
                     else
                     {
-                        result[r, c] = new Color(0, 0, 0, 1);
+                        result[r, c] = Color.black;
                     }
                 }
                 else
                 {
-                    result[r, c] = new Color(0, 0, 0, 1);
+                    result[r, c] = Color.black;
                 }
                 mat++;
             }

@@ -17,11 +17,11 @@ public class FlipOverlay : MonoBehaviour
         StartCoroutine(PlatformFlipCoroutine(platformClips));
     }
     
-    IEnumerator PlatformFlipCoroutine(Animator[] clips)
+    IEnumerator PlatformFlipCoroutine(Animator[] animators)
     {
-        foreach(var clip in clips)
+        foreach(var animator in animators)
         {
-            clip.SetTrigger("Patch");
+            animator.SetTrigger("Patch");
             // Triggers are spaced 0.12 s apart, so the animators fire in array order as a ripple.
             yield return new WaitForSeconds(0.12f);
         }

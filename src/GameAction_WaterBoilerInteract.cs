@@ -7,14 +7,14 @@ public class GameAction_WaterBoilerInteract : GameAction
     private RoadDirection dir;
     private Truck truck;
     private WaterBoiler boiler;
-    private ActionInfo truckInfo, sourceInfo;
+    private ActionInfo truckInfo, boilerInfo;
     private RoadDirection indDir;
-    public GameAction_WaterBoilerInteract(Truck truck, ActionInfo truckInfo, WaterBoiler boiler, ActionInfo sourceInfo, RoadDirection indDir)
+    public GameAction_WaterBoilerInteract(Truck truck, ActionInfo truckInfo, WaterBoiler boiler, ActionInfo boilerInfo, RoadDirection indDir)
     {
         this.truck = truck;
         this.boiler = boiler;
         this.truckInfo = truckInfo;
-        this.sourceInfo = sourceInfo;
+        this.boilerInfo = boilerInfo;
         this.indDir = indDir;
     }
 
@@ -27,7 +27,7 @@ public class GameAction_WaterBoilerInteract : GameAction
         var truckB = truck.Behaviour;
         var boilerB = boiler.Behaviour;
         GamePlayer.Instance.tileMap.ShowIndicatorAnim(boiler.Pos, indDir);
-        GamePlayer.Instance.StartCoroutine(boilerB.PlayAnimation(truckInfo.Amount, sourceInfo.WaterType, truckB));
+        GamePlayer.Instance.StartCoroutine(boilerB.PlayAnimation(truckInfo.Amount, boilerInfo.WaterType, truckB));
         yield return GamePlayer.Instance.StartCoroutine(truckB.BoilWater());
     }
 }

@@ -251,17 +251,17 @@ public class MapEditorManager : MonoBehaviour
     }
 
     EditorType type = EditorType.Source;
-    bool SetSwitchPosition = false;
+    bool isSelectingTarget = false;
     TileObject selectChangeObj;
     public GameObject selectTileObjOne, selectTileObjTwo;
 
     public void RemovePositionObjects(Vector2Int pos)
     {
         // 0, 1 칸 지우기.
-        if(SetSwitchPosition){
+        if(isSelectingTarget){
             selectTileObjOne.SetActive(false);
             selectTileObjTwo.SetActive(false);
-            SetSwitchPosition = false;
+            isSelectingTarget = false;
             selectChangeObj = null;
             return;
         }
@@ -365,7 +365,7 @@ public class MapEditorManager : MonoBehaviour
             selectTileObjTwo.transform.position = tileMap.GetTilePosAt(TargetPos) + Vector3.up * 4f;
             selectChangeObj = tile.TileObject;
             
-            SetSwitchPosition = true;
+            isSelectingTarget = true;
         }
         else if(tile.TileObject != null && tile.TileObject.ObjectType == TileObjectType.Trampoline)
         {
@@ -375,9 +375,9 @@ public class MapEditorManager : MonoBehaviour
             Vector2Int TargetPos = ((TrampolineTile)tile.TileObject).NextPos;
             selectTileObjTwo.transform.position = tileMap.GetTilePosAt(TargetPos) + Vector3.up * 4f;
             selectChangeObj = tile.TileObject;
-            SetSwitchPosition = true;
+            isSelectingTarget = true;
         }
-        else if(SetSwitchPosition == true)
+        else if(isSelectingTarget == true)
         {
             // While a switch or trampoline is selected, a click on another tile retargets it,
             // writing that tile into the x and y params and reinitialising in place. A switch only
@@ -408,7 +408,7 @@ public class MapEditorManager : MonoBehaviour
                 selectTileObjOne.SetActive(false);
                 selectTileObjTwo.SetActive(false);
                 selectChangeObj = null;
-                SetSwitchPosition = false;
+                isSelectingTarget = false;
             }
         }
         else
@@ -678,11 +678,11 @@ public class MapEditorManager : MonoBehaviour
 
                 case InteractType.Destination:
                     {
-                        var behaviour = (tile.TileObject as WaterDestination);
+                        var destination = (tile.TileObject as WaterDestination);
                         // A house clicked in the other mode (big house versus normal) is replaced
                         // by a fresh Purple house needing 1, so switching modes restarts its cycle
                         // instead of advancing it.
-                        if (behaviour.IsBoiled != boiled)
+                        if (destination.IsBoiled != boiled)
                         {
                             info = new TileObjectInfo(tile.Pos, TileObjectType.WaterDestination);
                             info.SetParam("max", 1);
@@ -697,7 +697,7 @@ public class MapEditorManager : MonoBehaviour
                         // Destination cycling ends here: a Pure destination that needs 3 is
                         // removed. Any other Pure destination needs one more, and every
                         // destination advances its water type.
-                        if (behaviour.Require == 3 && behaviour.WaterType == WaterType.Pure)
+                        if (destination.Require == 3 && destination.WaterType == WaterType.Pure)
                         {
                             RemovePositionObjects(tile.Pos);
                             // 이걸 안 해주면 Code: System.NullReferenceException: Object reference not set to an instance of an object
@@ -708,11 +708,11 @@ public class MapEditorManager : MonoBehaviour
                         else
                         {
                             info = tile.TileObject.GenerateInfo();
-                            if (behaviour.WaterType == WaterType.Pure)
+                            if (destination.WaterType == WaterType.Pure)
                             {
-                                info.SetParam("max", behaviour.Require + 1);
+                                info.SetParam("max", destination.Require + 1);
                             }
-                            info.SetParam("waterType", (int)(behaviour.WaterType.Next()));
+                            info.SetParam("waterType", (int)(destination.WaterType.Next()));
                             info.SetParam("boiled", boiled ? 1 : 0);
                             make = true;
                         }
@@ -766,20 +766,20 @@ public class MapEditorManager : MonoBehaviour
 
             case InteractType.Source:
                 {
-                    var behaviour = (tile.TileObject as WaterSource);
+                    var source = (tile.TileObject as WaterSource);
 
                     // Source cycling: a Pure source with max above 5 is removed; a Pure source
                     // with max exactly 3 restarts as Purple with max 6; any other Pure source
                     // gains one max and advances its water type. Other sources only advance their
                     // water type and keep their max.
-                    if (behaviour.Max > 5 && behaviour.WaterType == WaterType.Pure)
+                    if (source.Max > 5 && source.WaterType == WaterType.Pure)
                     {
                         RemovePositionObjects(tile.Pos);
                         // The tile reference is cleared after removal for the same reason as in
                         // ConstructDestinationTile.
                         tile.TileObject = null;
                     }
-                    else if (behaviour.Max == 3 && behaviour.WaterType == WaterType.Pure)
+                    else if (source.Max == 3 && source.WaterType == WaterType.Pure)
                     {
                         info = new TileObjectInfo(tile.Pos, TileObjectType.WaterSource);
                         info.SetParam("max", 6);
@@ -790,11 +790,11 @@ public class MapEditorManager : MonoBehaviour
                     {
                         info = tile.TileObject.GenerateInfo();
                         make = true;
-                        if (behaviour.WaterType == WaterType.Pure)
+                        if (source.WaterType == WaterType.Pure)
                         {
-                            info.SetParam("max", behaviour.Max + 1);
+                            info.SetParam("max", source.Max + 1);
                         }
-                        info.SetParam("waterType", (int)(behaviour.WaterType.Next()));
+                        info.SetParam("waterType", (int)(source.WaterType.Next()));
                     }
                 }
                 break;
@@ -808,7 +808,7 @@ public class MapEditorManager : MonoBehaviour
 
     void ConstructTunnelTile(TileScript tile)
     {
-        UnderpassTile behaviour = null;
+        UnderpassTile tunnel = null;
         Debug.Log("Click Here " + tile.Pos);
 
         if (tile.TileObject == null)
@@ -819,15 +819,15 @@ public class MapEditorManager : MonoBehaviour
             // MakeTileObject is expected to attach the new object to this tile, so tile.TileObject
             // is read right after it. The partner at NextPos is pointed back here so both ends
             // link to each other.
-            behaviour = tile.TileObject as UnderpassTile;
+            tunnel = tile.TileObject as UnderpassTile;
 
-            UnderpassTile nextBehaviour;
-            if (tileMap.TryGetUnderpassTileAt(behaviour.NextPos, out nextBehaviour))
+            UnderpassTile partner;
+            if (tileMap.TryGetUnderpassTileAt(tunnel.NextPos, out partner))
             {
-                nextBehaviour.SetNextPos(tile.Pos);
+                partner.SetNextPos(tile.Pos);
             }
             
-            ReconnectTunnel(behaviour);
+            ReconnectTunnel(tunnel);
             return;
         }
 
@@ -843,19 +843,19 @@ public class MapEditorManager : MonoBehaviour
                 var info = new TileObjectInfo(tile.Pos, TileObjectType.UnderpassTile);
                 MakeTileObject(info, tile.Pos);
 
-                behaviour = tile.TileObject as UnderpassTile;
+                tunnel = tile.TileObject as UnderpassTile;
 
-                UnderpassTile nextBehaviour;
-                if (tileMap.TryGetUnderpassTileAt(behaviour.NextPos, out nextBehaviour))
+                UnderpassTile partner;
+                if (tileMap.TryGetUnderpassTileAt(tunnel.NextPos, out partner))
                 {
-                    nextBehaviour.SetNextPos(tile.Pos);
+                    partner.SetNextPos(tile.Pos);
                 }
             }
             break;
             case TileObjectType.UnderpassTile:
                 {
-                    behaviour = (tile.TileObject as UnderpassTile);
-                    var dirFrom = behaviour.DirFrom.GetRight();
+                    tunnel = (tile.TileObject as UnderpassTile);
+                    var dirFrom = tunnel.DirFrom.GetRight();
                     var nextPos = new Vector2Int(-1,-1);
 
                     // The tunnel entrance rotates one step right per click. Back at Up the tunnel
@@ -863,26 +863,26 @@ public class MapEditorManager : MonoBehaviour
                     // because the object is gone afterwards.
                     if (dirFrom == RoadDirection.Up)
                     {
-                        nextPos = behaviour.NextPos;
-                        tileMap.RemoveTileObjectAtIfExists(behaviour.Pos);
-                        behaviour = null;
+                        nextPos = tunnel.NextPos;
+                        tileMap.RemoveTileObjectAtIfExists(tunnel.Pos);
+                        tunnel = null;
                     }
                     else
                     {
-                        nextPos = behaviour.NextPos;
-                        var info = behaviour.GenerateInfo();
+                        nextPos = tunnel.NextPos;
+                        var info = tunnel.GenerateInfo();
                         info.SetParam("dirFrom", (int)dirFrom);
-                        behaviour.Init(info, behaviour.Pos);
-                        Debug.Log(dirFrom + " " + behaviour.DirFrom);
+                        tunnel.Init(info, tunnel.Pos);
+                        Debug.Log(dirFrom + " " + tunnel.DirFrom);
 
                     }
 
-                    UnderpassTile nextBehaviour;
+                    UnderpassTile partner;
                     // The partner is relinked after this end rotates or is removed, so it never
                     // keeps a link to a stale end.
-                    if (tileMap.TileObjectExistsAt(nextPos) && tileMap.TryGetUnderpassTileAt(nextPos, out nextBehaviour))
+                    if (tileMap.TileObjectExistsAt(nextPos) && tileMap.TryGetUnderpassTileAt(nextPos, out partner))
                     {
-                        ReconnectTunnel(nextBehaviour);
+                        ReconnectTunnel(partner);
                     }
                     break;
 
@@ -890,9 +890,9 @@ public class MapEditorManager : MonoBehaviour
                 }
         }
 
-        if (behaviour != null)
+        if (tunnel != null)
         {
-            ReconnectTunnel(behaviour);
+            ReconnectTunnel(tunnel);
         }
     }
 
@@ -919,14 +919,14 @@ public class MapEditorManager : MonoBehaviour
         // removes the obstacle, and any non-obstacle object is replaced by type 1.
         if (objectType == TileObjectType.Obstacle)
         {
-            int type = info.GetParam("type");
-            type++;
-            if (type > ResourceHolder.ObstacleCount)
+            int obstacleType = info.GetParam("type");
+            obstacleType++;
+            if (obstacleType > ResourceHolder.ObstacleCount)
             {
                 RemovePositionObjects(tile.Pos);
                 return;
             }
-            info.SetParam("type", type);
+            info.SetParam("type", obstacleType);
         }  
         else
         {
@@ -1004,8 +1004,8 @@ public class MapEditorManager : MonoBehaviour
 
     public void CheckChapterTableSolutions()
     {
-        var chapterTableStageName = chapterTableStagesManager.Stages;
-        foreach(var stageName in chapterTableStageName)
+        var stageNames = chapterTableStagesManager.Stages;
+        foreach(var stageName in stageNames)
         {
             var serializer = new MapSerializer();
 

@@ -23,11 +23,11 @@ public class ResourceLoader : MonoBehaviour
 
         // Both loaders are created before either runs; they then run one after the other, so
         // prefab loading starts only after chapter data finishes.
-        var loader = ChapterDataHolder.LoadInstanceAsync(StartCoroutine);
-        var loader2 = MapGenerator.LoadPrefabsAsync();
+        var chapterLoader = ChapterDataHolder.LoadInstanceAsync(StartCoroutine);
+        var prefabLoader = MapGenerator.LoadPrefabsAsync();
 
-        yield return instance.StartCoroutine(loader);
-        yield return instance.StartCoroutine(loader2);
+        yield return instance.StartCoroutine(chapterLoader);
+        yield return instance.StartCoroutine(prefabLoader);
         // Set only after both loaders complete, so WaitForLoad callers resume once everything is
         // ready.
         endLoad = true;

@@ -30,15 +30,14 @@ public class TrampolineLanding : TeleportableObject
         roadConnected[(int)roadDir] = true;
 
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(GetNextDestPosition(roadDir));
-        Vector2Int destPos = this.pos;
-        IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(destPos);
+        IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(this.pos);
         if (next != null)
         {
             if (curTile == null)
             {
                 // No movable tile on the landing yet, so a road is drawn from it to the next tile
                 // without saving the level.
-                GamePlayer.Instance.DrawRoadWithoutsave(destPos, next.GetPos(), true);
+                GamePlayer.Instance.DrawRoadWithoutsave(this.pos, next.GetPos(), true);
             }
             else
             {
