@@ -181,22 +181,14 @@ public class ChapterDataHolder
     void SerializeAllChapterTable()
     {
         ChapterTableData data = new ChapterTableData();
-        ChapterUnlockData elem1 = new ChapterUnlockData("Chapter_Begin", 1);
-        data.ChapterList.Add(elem1);
-        ChapterUnlockData elem2 = new ChapterUnlockData("Chapter_Ice", 1);
-        data.ChapterList.Add(elem2);
-        ChapterUnlockData elem3 = new ChapterUnlockData("Chapter_Trampoline", 1);
-        data.ChapterList.Add(elem3);
-        ChapterUnlockData elem4 = new ChapterUnlockData("Chapter_Boil", 1);
-        data.ChapterList.Add(elem4);
-        ChapterUnlockData elem5 = new ChapterUnlockData("Chapter_VictoryRoad", 1);
-        data.ChapterList.Add(elem5);
-        ChapterUnlockData elem6 = new ChapterUnlockData("Chapter_Viridian", 1);
-        data.ChapterList.Add(elem6);
-        ChapterUnlockData elem7 = new ChapterUnlockData("Chapter_Under", 1);
-        data.ChapterList.Add(elem7);
-        ChapterUnlockData elem8 = new ChapterUnlockData("Chapter_Oasis", 1);
-        data.ChapterList.Add(elem8);
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Begin", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Ice", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Trampoline", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Boil", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_VictoryRoad", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Viridian", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Under", 1));
+        data.ChapterList.Add(new ChapterUnlockData("Chapter_Oasis", 1));
 
         data.Serialize("ChapterTable_Begin");
     }
@@ -427,8 +419,6 @@ public class ChapterDataHolder
     /// </summary>
     public List<string> GetKeywordListOnStage(string stageName)
     {
-        List<string> list = new List<string>();
-
         return StageUnlockData.UnlockDataList.Where(a => a.stageName == stageName).Select(a => a.unlockKeyword).ToList();
     }
 }

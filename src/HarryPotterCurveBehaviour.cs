@@ -103,8 +103,8 @@ public class HarryPotterCurveBehaviour : TileObjectBehaviour
     /// </summary>
     public override void ResetTileObjectLogic()
     {
-        var rode = initFrom.GetRoadTypeWith(initTo);
-        this.ChangeRoadPrefab(rode, initFrom, initTo);
+        var roadType = initFrom.GetRoadTypeWith(initTo);
+        this.ChangeRoadPrefab(roadType, initFrom, initTo);
         transform.localRotation = Quaternion.identity;
         curDir = initFrom;
     }

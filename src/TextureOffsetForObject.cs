@@ -6,7 +6,7 @@ public class TextureOffsetForObject : MonoBehaviour
     [SerializeField]
     float maxSize = 0;//YmaxSize
 
-    float centerYpos = 0;
+    float bottomYPos = 0;
 
     public void Init()
     {
@@ -15,7 +15,7 @@ public class TextureOffsetForObject : MonoBehaviour
         maxSize = bound.size.y;
         // World Y of the mesh's lower edge: position minus half the height, shifted by the bounds
         // centre.
-        centerYpos = transform.position.y - maxSize / 2 + bound.center.y;
+        bottomYPos = transform.position.y - maxSize / 2 + bound.center.y;
     }
     public void SetOffsetValue(float value)
     {

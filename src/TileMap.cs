@@ -104,8 +104,7 @@ public class TileMap
         // which cannot change during a foreach.
         foreach (int _ in Enumerable.Range(0, tileObjects.Count))
         {
-            TileObject temp = tileObjects.First().Value;
-            RemoveTileObject(temp);
+            RemoveTileObject(tileObjects.First().Value);
         }
         roads.Clear();
         hintRoads.Clear();
@@ -152,8 +151,8 @@ public class TileMap
 
     public void ResetBehaviourComplete()
     {
-        foreach (var temp in tileObjects.Values)
-            temp.Behaviour.OffCompleteAnim();
+        foreach (var tileObject in tileObjects.Values)
+            tileObject.Behaviour.OffCompleteAnim();
     }
 
     public void ResetObjectState()
@@ -164,8 +163,7 @@ public class TileMap
             tileObjects.Remove(obj.Pos);
         foreach (var obj in movableObjs)
         {
-            IMovableObject temp = (IMovableObject)obj;
-            tileObjects.Add(temp.GetOriginalPosition(), obj);
+            tileObjects.Add(((IMovableObject)obj).GetOriginalPosition(), obj);
         }
         foreach (var tile in tileObjects.Values)
         {
@@ -198,8 +196,7 @@ public class TileMap
     {
         foreach (var tile in tiles.Values)
         {
-            Vector3 worldPos = MapGenerator.CalculateTileWorldPos(tile.Pos, width, height);
-            tile.transform.position = worldPos;
+            tile.transform.position = MapGenerator.CalculateTileWorldPos(tile.Pos, width, height);
         }
         // Start is clamped against the current end and end against the already updated start, so
         // the two cannot land on the same edge cell.
@@ -232,9 +229,8 @@ public class TileMap
             }
         }
         Vector2Int outerPos = MapGenerator.GetOuterTilePos(pos, width, height);
-        Vector3 truePos = MapGenerator.CalculateTileWorldPos(outerPos, width, height);
         tile.Pos = outerPos;
-        tile.transform.position = truePos;
+        tile.transform.position = MapGenerator.CalculateTileWorldPos(outerPos, width, height);
     }
 
     #endregion
@@ -268,16 +264,16 @@ public class TileMap
         {
             // Returns null when an object occupies the cell, but the ContainsKey check above rules
             // that out here.
-            var temp = MakeFixedRoad(startPos, RoadDirection.None, RoadDirection.None, false, false);    // start 타일에 길이 없는 경우 길을 만들어서 시작
-            temp.FixedDirFrom = RoadDirectionExtension.GetDirectionPosTo(temp.Pos, startOuterTile.Pos);    // temp 가 out tile (if startOuterTile == start , end) 을 향하도록 함
-            temp.InvokeChangeRoadDel();
+            var startRoad = MakeFixedRoad(startPos, RoadDirection.None, RoadDirection.None, false, false);    // start 타일에 길이 없는 경우 길을 만들어서 시작
+            startRoad.FixedDirFrom = RoadDirectionExtension.GetDirectionPosTo(startRoad.Pos, startOuterTile.Pos);    // startRoad 가 out tile (if startOuterTile == start , end) 을 향하도록 함
+            startRoad.InvokeChangeRoadDel();
 
         }
         if (!tileObjects.ContainsKey(endPos) && !roads.ContainsKey(endPos))
         {
-            var temp = MakeFixedRoad(endPos, RoadDirection.None, RoadDirection.None, false, false);      // end 타일에 길이 없는 경우 길을 만들어서 시작
-            temp.FixedDirFrom = RoadDirectionExtension.GetDirectionPosTo(temp.Pos, endOuterTile.Pos);    // temp 가 out tile (if startOuterTile == start , end) 을 향하도록 함
-            temp.InvokeChangeRoadDel();
+            var endRoad = MakeFixedRoad(endPos, RoadDirection.None, RoadDirection.None, false, false);      // end 타일에 길이 없는 경우 길을 만들어서 시작
+            endRoad.FixedDirFrom = RoadDirectionExtension.GetDirectionPosTo(endRoad.Pos, endOuterTile.Pos);    // endRoad 가 out tile (if startOuterTile == start , end) 을 향하도록 함
+            endRoad.InvokeChangeRoadDel();
         }
     }
 
@@ -470,9 +466,9 @@ public class TileMap
     public void AddHintRoad(SolutionRoad road, bool isLastOne, out Action anim)
     {
         hintRoads.Add(road.pos, road);
-        RoadTile tempTile;
-        RoadTileBehaviour hintRoad = MakeHintRoad(road, out tempTile);
-        RoadTileBehaviour roadBehaviour = tempTile?.Behaviour as RoadTileBehaviour;
+        RoadTile lastRoad;
+        RoadTileBehaviour hintRoad = MakeHintRoad(road, out lastRoad);
+        RoadTileBehaviour roadBehaviour = lastRoad?.Behaviour as RoadTileBehaviour;
 
         // The last hint road is hidden and restored only when the neighbour road is a
         // RoadTileBehaviour.
@@ -557,18 +553,18 @@ public class TileMap
 
 
         // start 와 end 별도로 추가
-        var startTemp = MapGenerator.GenerateRoadTileObject(startOuterTile.Pos, null);
-        var endTemp = MapGenerator.GenerateRoadTileObject(endOuterTile.Pos, null);
+        var startRoad = MapGenerator.GenerateRoadTileObject(startOuterTile.Pos, null);
+        var endRoad = MapGenerator.GenerateRoadTileObject(endOuterTile.Pos, null);
 
-        var dir = RoadDirectionExtension.GetDirectionPosTo(startPos, startOuterTile.Pos);
-        var lastDir = RoadDirectionExtension.GetDirectionPosTo(endPos, endOuterTile.Pos);
+        var startDir = RoadDirectionExtension.GetDirectionPosTo(startPos, startOuterTile.Pos);
+        var endDir = RoadDirectionExtension.GetDirectionPosTo(endPos, endOuterTile.Pos);
 
-        SetRoadTileFixedDirs(startTemp, dir);
-        SetRoadTileFixedDirs(endTemp, lastDir);
+        SetRoadTileFixedDirs(startRoad, startDir);
+        SetRoadTileFixedDirs(endRoad, endDir);
 
 
-        solutionMap.Add(startTemp.Pos, startTemp);
-        solutionMap.Add(endTemp.Pos, endTemp);
+        solutionMap.Add(startRoad.Pos, startRoad);
+        solutionMap.Add(endRoad.Pos, endRoad);
 
 
         foreach (var pos in tileObjects.Keys)
@@ -610,8 +606,7 @@ public class TileMap
             {
                 for (int j = 0; j < height; j++)
                 {
-                    var temp = new Vector2Int(i, j);
-                    AddNewTile(temp, forEditor);
+                    AddNewTile(new Vector2Int(i, j), forEditor);
                 }
             }
         }
@@ -621,8 +616,7 @@ public class TileMap
             {
                 for (int j = 0; j < height; j++)
                 {
-                    var temp = new Vector2Int(i, j);
-                    RemoveTile(temp);
+                    RemoveTile(new Vector2Int(i, j));
                 }
             }
         }
@@ -645,8 +639,7 @@ public class TileMap
             {
                 for (int j = 0; j < width; j++)
                 {
-                    var temp = new Vector2Int(j, i);
-                    AddNewTile(temp, forEditor);
+                    AddNewTile(new Vector2Int(j, i), forEditor);
                 }
             }
         }
@@ -656,8 +649,7 @@ public class TileMap
             {
                 for (int j = 0; j < width; j++)
                 {
-                    var temp = new Vector2Int(j, i);
-                    RemoveTile(temp);
+                    RemoveTile(new Vector2Int(j, i));
                 }
             }
         }
@@ -736,8 +728,7 @@ public class TileMap
         serializer.RemoveAllObject();
         foreach (var tileObject in tileObjects.Values)
         {
-            TileObjectInfo info = tileObject.GenerateInfo();
-            serializer.AddTileObject(info);
+            serializer.AddTileObject(tileObject.GenerateInfo());
         }
         var waterTiles = tiles.Values.OfType<TileWater>();
         foreach (var water in waterTiles)
@@ -831,8 +822,7 @@ public class TileMap
         {
             return;
         }
-        var tileScript = tiles[pos];
-        tileScript.ShowSuccessIndicatorAnim(dir);
+        tiles[pos].ShowSuccessIndicatorAnim(dir);
     }
 
     /// <summary>
@@ -867,22 +857,20 @@ public class TileMap
         }
 
         var complete = tileObjects.Values.Where(t => t.IsComplete());
-        foreach (var objBehavior in tileObjects.Values)
+        foreach (var tileObject in tileObjects.Values)
         {
-            complete.Contains(objBehavior);
-            if (objBehavior.Behaviour is WaterSourceBehaviour source)
+            complete.Contains(tileObject);
+            if (tileObject.Behaviour is WaterSourceBehaviour source)
             {
-                (objBehavior.Behaviour as WaterSourceBehaviour).ResourcePacking(objBehavior.Amount);
+                source.ResourcePacking(tileObject.Amount);
             }
-            else if (objBehavior.Behaviour is WaterDestinationBehaviour destination)
+            else if (tileObject.Behaviour is WaterDestinationBehaviour destination)
             {
-                (objBehavior.Behaviour as WaterDestinationBehaviour).ResourceWillArrive(objBehavior.Amount);
+                destination.ResourceWillArrive(tileObject.Amount);
             }
-            else if (objBehavior.Behaviour is UnderpassTileBehaviour behaviour)
+            else if (tileObject.Behaviour is UnderpassTileBehaviour behaviour)
             {
-                UnderpassTileBehaviour.UsageType type;
-                type = (objBehavior as UnderpassTile).usageType;
-                behaviour.UpdateIndicator(type);
+                behaviour.UpdateIndicator((tileObject as UnderpassTile).usageType);
             }
 
         }

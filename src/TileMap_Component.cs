@@ -74,8 +74,8 @@ public struct TileObjectInfo
     /// </summary>
     public void SetParam(string name, int value)
     {
-        var find = InnerInfos.Exists(delegate (InnerInfoData a) { return a.paramName == name; });
-        if (find)
+        var exists = InnerInfos.Exists(delegate (InnerInfoData a) { return a.paramName == name; });
+        if (exists)
         {
             foreach (var elem in InnerInfos)
             {
@@ -91,8 +91,7 @@ public struct TileObjectInfo
         }
 
 
-        var newInfo = new InnerInfoData(name, value);
-        InnerInfos.Add(newInfo);
+        InnerInfos.Add(new InnerInfoData(name, value));
     }
     /// <summary>
     /// A missing parameter reads as 0, so 0 cannot be told apart from absent. Use ExistParam for

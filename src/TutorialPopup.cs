@@ -91,8 +91,7 @@ public class TutorialPopup : MonoBehaviour
             return;
         }
 
-        Sprite spr = GlobalVariables.TutorialImages[chapterNum][GlobalVariables.StageIndex];
-        tutorialImage.sprite = spr;
+        tutorialImage.sprite = GlobalVariables.TutorialImages[chapterNum][GlobalVariables.StageIndex];
         isOpening = true;
         gameObject.SetActive(true);
         Init();

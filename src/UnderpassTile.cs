@@ -24,10 +24,7 @@ public class UnderpassTile : TeleportableObject
         // dirFrom is stored as its int value under "dirFrom"; GenerateInfo writes the same key.
         this.dirFrom = (RoadDirection)info.GetParam("dirFrom");
 
-        int tempX = info.GetParam("x");
-        int tempY = info.GetParam("y");
-
-        nextPos = new Vector2Int(tempX, tempY);
+        nextPos = new Vector2Int(info.GetParam("x"), info.GetParam("y"));
     }
     public void SetNextPos(Vector2Int pos)
     {
@@ -99,23 +96,23 @@ public class UnderpassTile : TeleportableObject
                 connectedTile = tile;
                 RoadDirection roadDir = this.pos.GetDirectionPosTo(tile.GetPos());
 
-                IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
+                IMovableTile partnerTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
                 // The exit road continues on the side of nextPos opposite to the attached road.
                 Vector2Int destPos = GetNextDestPosition(roadDir.Opposite());
                 IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
-                if (curTile != null)
+                if (partnerTile != null)
                 {
                     if (next == null)
                     {
                         // Draws the exit road without saving the level.
-                        GamePlayer.Instance.DrawRoadWithoutsave(destPos, curTile.GetPos(), true);
+                        GamePlayer.Instance.DrawRoadWithoutsave(destPos, partnerTile.GetPos(), true);
                     }
                     else
                     {
-                        if (!curTile.IsConnectWith(next))
+                        if (!partnerTile.IsConnectWith(next))
                         {
-                            curTile.TryConnect(next);
-                            next.TryConnect(curTile);
+                            partnerTile.TryConnect(next);
+                            next.TryConnect(partnerTile);
                         }
                     }
                 }
@@ -142,18 +139,18 @@ public class UnderpassTile : TeleportableObject
         }
         RoadDirection roadDir = this.pos.GetDirectionPosTo(tile.GetPos());
 
-        IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
+        IMovableTile partnerTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
         Vector2Int destPos = GetNextDestPosition(roadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
 
-        if (curTile != null)
+        if (partnerTile != null)
         {
             if (next != null)
             {
-                if (curTile.IsConnectWith(next))
+                if (partnerTile.IsConnectWith(next))
                 {
-                    curTile.Disconnect(next);
-                    next.Disconnect(curTile);
+                    partnerTile.Disconnect(next);
+                    next.Disconnect(partnerTile);
                 }
             }
         }
