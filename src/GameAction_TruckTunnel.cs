@@ -5,11 +5,11 @@ using UnityEngine;
 public class GameAction_TruckTunnel : GameAction
 {
     private Truck truck;
-    private bool flag;
-    public GameAction_TruckTunnel(Truck truck, bool flag)
+    private bool intoTunnel;
+    public GameAction_TruckTunnel(Truck truck, bool intoTunnel)
     {
         this.truck = truck;
-        this.flag = flag;
+        this.intoTunnel = intoTunnel;
     }
 
     /// <summary>
@@ -19,7 +19,7 @@ public class GameAction_TruckTunnel : GameAction
     protected override IEnumerator InnerRun()
     {
         var truckB = truck.Behaviour;
-        if(flag)
+        if(intoTunnel)
             truckB.TruckInTunnel();
         else
             truckB.TruckOutTunnel();

@@ -62,9 +62,9 @@ public static class MapGenerator
     // Async 로드 작업은 코루틴에서 수행
     public static IEnumerator LoadPrefabsAsync()
     {
-        ResourceRequest blackTile = Resources.LoadAsync<TileScript>("Prefab/tileLand");
-        yield return blackTile;
-        BlankTile = blackTile.asset as TileScript;
+        ResourceRequest blankTile = Resources.LoadAsync<TileScript>("Prefab/tileLand");
+        yield return blankTile;
+        BlankTile = blankTile.asset as TileScript;
 
         ResourceRequest waterTile = Resources.LoadAsync<TileScript>("Prefab/tileWater");
         yield return waterTile;
@@ -207,11 +207,11 @@ public static class MapGenerator
     {
         // Half the grid span, (width - 1) / 2 tiles, so an odd width puts the middle column at x
         // 0; the float divisor keeps the half tile for even widths.
-        Vector3 tilePos = new Vector3(-GlobalVariables.TileSize * (width - 1) / 2.0f, 0, 0);
-        tilePos.z = -GlobalVariables.TileSize * (height - 1) / 2.0f;
-        tilePos.z += GlobalVariables.TileSize * pos.y;
-        tilePos.x += GlobalVariables.TileSize * pos.x;
-        return tilePos;
+        Vector3 worldPos = new Vector3(-GlobalVariables.TileSize * (width - 1) / 2.0f, 0, 0);
+        worldPos.z = -GlobalVariables.TileSize * (height - 1) / 2.0f;
+        worldPos.z += GlobalVariables.TileSize * pos.y;
+        worldPos.x += GlobalVariables.TileSize * pos.x;
+        return worldPos;
     }
 
 

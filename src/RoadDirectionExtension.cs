@@ -70,12 +70,12 @@ public static class RoadDirectionExtension
     }
 
     /// <summary>
-    /// Gives the side of pos on which the neighbour "from" lies; diagonal or equal positions give
-    /// None. For (2,2) and (5,2) it gives Right.
+    /// Gives the side of pos on which the neighbour lies; diagonal or equal positions give None.
+    /// For (2,2) and (5,2) it gives Right.
     /// </summary>
-    public static RoadDirection GetDirectionPosTo(this Vector2Int pos, Vector2Int from)
+    public static RoadDirection GetDirectionPosTo(this Vector2Int pos, Vector2Int neighbour)
     {
-        Vector2Int delta = from - pos;
+        Vector2Int delta = neighbour - pos;
         if (delta.x != 0 && delta.y != 0)
         {
             return RoadDirection.None;

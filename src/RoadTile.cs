@@ -366,13 +366,11 @@ public class RoadTile : TileObject
 
         if (info.ExistParam("from"))
         {
-            var fromDir = (RoadDirection)info.GetParam("from");
-            FixedDirFrom = fromDir;
+            FixedDirFrom = (RoadDirection)info.GetParam("from");
         }
         if (info.ExistParam("to"))
         {
-            var toDir = (RoadDirection)info.GetParam("to");
-            FixedDirTo = toDir;
+            FixedDirTo = (RoadDirection)info.GetParam("to");
         }
 
         InvokeChangeRoadDel();

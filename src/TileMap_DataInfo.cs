@@ -86,8 +86,7 @@ public class MapInfo : MapInfoBase
                 tiles = new List<TileInfo>();
                 for (int i = 0; i < WaterPos.Count; ++i)
                 {
-                    var tileInfo = new TileInfo(WaterPos[i], 1);
-                    tiles.Add(tileInfo);
+                    tiles.Add(new TileInfo(WaterPos[i], 1));
                 }
             }
             return tiles;

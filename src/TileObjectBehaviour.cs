@@ -93,7 +93,7 @@ public abstract class TileObjectBehaviour : MonoBehaviour
         return false;
     }
 
-    public virtual IEnumerator PlayAnimation(int amount, WaterType WaterType, TruckBehaviour truckB)
+    public virtual IEnumerator PlayAnimation(int amount, WaterType waterType, TruckBehaviour truckB)
     {
         yield return null;
     }

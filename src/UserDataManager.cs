@@ -47,10 +47,10 @@ public class UserDataManager
 						System.Random random = new System.Random();
 						// Unix epoch in UTC; subtracting it from UtcNow gives seconds since 1970,
 						// which Convert.ToInt64 rounds to a whole number.
-						DateTime foo = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-						double now = (System.DateTime.UtcNow - foo).TotalSeconds;
+						DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+						double secondsSinceEpoch = (System.DateTime.UtcNow - unixEpoch).TotalSeconds;
 
-						uniqueID = Application.systemLanguage + string.Format("{0:X}", Convert.ToInt64(now)) 
+						uniqueID = Application.systemLanguage + string.Format("{0:X}", Convert.ToInt64(secondsSinceEpoch)) 
 						+ string.Format("{0:X}", Convert.ToInt64(Time.time*1000000)) 
 						+ string.Format("{0:X}", random.Next(1000000000));
 						
