@@ -31,21 +31,21 @@ public class ChapterTableStagesManager : MonoBehaviour
         // leave duplicate stage names behind.
         Stages.Clear();
         // stageTable 로드
-        ChapterTableData ctd = LoadChapterTable();
+        ChapterTableData tableData = LoadChapterTable();
 
         // 로드한 스키마를 기준으로 XML 파일 읽어서 UI 생성
-        foreach (var chapterData in ctd.ChapterList)
+        foreach (var chapterData in tableData.ChapterList)
         {
             // Each table entry loads two chapter files from Resources under ChapterData, first the
             // named chapter and then the file its PrimeChapterFileName points to, so both appear
             // in the list one after the other.
             var path = "ChapterData/"+chapterData.chapterName;
-            ChapterData cd = LoadChapter(path);
-            AddChapterToList(cd);
+            ChapterData chapter = LoadChapter(path);
+            AddChapterToList(chapter);
 
-            var path2 = "ChapterData/" + cd.PrimeChapterFileName;
-            ChapterData sCD = LoadChapter(path2);
-            AddChapterToList(sCD);
+            var primePath = "ChapterData/" + chapter.PrimeChapterFileName;
+            ChapterData primeChapter = LoadChapter(primePath);
+            AddChapterToList(primeChapter);
         }
     }
 
@@ -76,11 +76,9 @@ public class ChapterTableStagesManager : MonoBehaviour
     // 챕터를 리스트에 추가
     private void AddChapterToList(ChapterData chapter)
     {
-        string chapK = chapter.ChapterNickname;
-
         // UI 인스턴스
         var obj = Instantiate(chapterTextPrefab, listRect);
-        obj.GetComponent<Text>().text = chapK;
+        obj.GetComponent<Text>().text = chapter.ChapterNickname;
 
         //스테이지 추가
         foreach (var stage in chapter.Stages)
@@ -92,11 +90,10 @@ public class ChapterTableStagesManager : MonoBehaviour
     private void AddStageToList(StageInData stage)
     {
         Stages.Add(stage.Name);
-        string nameKor = stage.Name;
 
         //UI 인스턴스
         var obj = Instantiate(stageButtonPrefab, listRect);
-        obj.GetComponentInChildren<Text>().text = nameKor;
+        obj.GetComponentInChildren<Text>().text = stage.Name;
 
         // 스테이지 버튼을 클릭했을 때 이벤트로 콜백 함수 등록
         obj.GetComponent<Button>().onClick.AddListener(() => StageSelected?.Invoke(stage.Name));

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class FrameCheckUI : MonoBehaviour
 {
     Text text;
-    Queue<float>[] qqq = new Queue<float>[4];
+    Queue<float>[] recentTimes = new Queue<float>[4];
 
     float[] curTime = new float[4];
     float[] sumTime = new float[4];
@@ -18,7 +18,7 @@ public class FrameCheckUI : MonoBehaviour
         text = GetComponentInChildren<Text>();
         for (int i = 0; i < 4; i++)
         {
-            qqq[i] = new Queue<float>();
+            recentTimes[i] = new Queue<float>();
         }
 
     }
@@ -33,12 +33,12 @@ public class FrameCheckUI : MonoBehaviour
         for(int i =0; i < 4; i++)
         {
             sumTime[i] += curTime[i];
-            qqq[i].Enqueue(curTime[i]);
+            recentTimes[i].Enqueue(curTime[i]);
             // The sum keeps at most 10 entries, so 10 divided by the sum is the average rate; 10
             // frames taking 0.2 s shows 50.
-            if (10 < qqq[i].Count)
+            if (10 < recentTimes[i].Count)
             {
-                sumTime[i] -= qqq[i].Dequeue();
+                sumTime[i] -= recentTimes[i].Dequeue();
             }
         }
 

@@ -22,7 +22,7 @@ public class GameAction_RotateHarryPotter : GameAction
     protected override IEnumerator InnerRun()
     {
         HarryPotterCurveBehaviour behaviour = road.Behaviour as HarryPotterCurveBehaviour;
-        var coroutine = GamePlayer.Instance.StartCoroutine(behaviour.RotateIt(from));
+        GamePlayer.Instance.StartCoroutine(behaviour.RotateIt(from));
         yield return null;
     }
 }

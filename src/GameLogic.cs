@@ -112,7 +112,7 @@ public class GameLogic
             return;
         }
         IMovableTile nowTile;
-        IMovableTile outerTile = null;
+        IMovableTile nextTile = null;
 
         Vector2Int nowPos = truck.Pos;
 
@@ -166,16 +166,16 @@ public class GameLogic
 
         if (RoadDic.ContainsKey(nextPos))
         {
-            outerTile = RoadDic[nextPos];
+            nextTile = RoadDic[nextPos];
         }
         else if (TileObjectDic.ContainsKey(nextPos))
         {
-            outerTile = TileObjectDic[nextPos];
+            nextTile = TileObjectDic[nextPos];
         }
         
         // A trampoline landing can only be reached by a jump from a trampoline; driving onto it
         // any other way ends the run.
-        if (outerTile is TrampolineLanding && !(nowTile is TrampolineTile))
+        if (nextTile is TrampolineLanding && !(nowTile is TrampolineTile))
         {
 
             nextState = TruckState.GameEndCheck;
@@ -187,7 +187,7 @@ public class GameLogic
         // entrance and the next as the exit.
         if (nowTile is UnderpassTile nowUT)
         {
-            if (outerTile is UnderpassTile outUT)
+            if (nextTile is UnderpassTile outUT)
             {
                 nowUT.usageType = UnderpassTileBehaviour.UsageType.Dest;
                 outUT.usageType = UnderpassTileBehaviour.UsageType.Source;
@@ -214,11 +214,11 @@ public class GameLogic
             RoadDirection endDir = RoadDirection.None;
             // Moving off the mapped tiles still advances the truck but queues no animation; the
             // next Move then ends the run because no tile is found there.
-            if (outerTile == null) return;
+            if (nextTile == null) return;
             
             // Tunnel entry queues a hide and a teleport instead of a drive, and returns before the
             // drive actions below.
-            if (nowTile is UnderpassTile && outerTile is UnderpassTile)
+            if (nowTile is UnderpassTile && nextTile is UnderpassTile)
             {
                 GameAction ga_in = new GameAction_TruckTunnel(truck, false);
                 GamePlayer.Instance.AddAction(ga_in);
@@ -234,7 +234,7 @@ public class GameLogic
                 return;
             }
 
-            if (outerTile is UnderpassTile)
+            if (nextTile is UnderpassTile)
             {
                 GameAction ga_out = new GameAction_TruckTunnel(truck, true);
                 GamePlayer.Instance.AddAction(ga_out);
@@ -244,7 +244,7 @@ public class GameLogic
             // drive through it toward its exit.
             GameAction ga_inMove = new GameAction_TruckMove(truck, nextDir);
             GamePlayer.Instance.AddAction(ga_inMove);
-            if (outerTile != null) endDir = outerTile.GetNextDirectionComeFrom(nextDir.Opposite());
+            if (nextTile != null) endDir = nextTile.GetNextDirectionComeFrom(nextDir.Opposite());
             if (endDir != RoadDirection.None)
             {
                 GameAction ga_outMove = new GameAction_TruckMove(truck, endDir);

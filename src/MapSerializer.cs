@@ -25,7 +25,7 @@ public class MapSerializer
     /// </summary>
     readonly Regex widthHeight = new Regex(@"(<MapWidth>)(\d*)(<\/MapWidth>\s*<MapHeight>)(\d*)(<\/MapHeight>)");
     readonly Regex posXY = new Regex(@"(<x>)(\d*)(<\/x>\s*<y>)(\d*)(<\/y>)");
-    readonly Regex paramDirFrom = new Regex(@"(<paramName>(?:dirFrom|dirTo)<\/paramName>\s*<value>)(\d*)(<\/value>)");
+    readonly Regex paramDirFromTo = new Regex(@"(<paramName>(?:dirFrom|dirTo)<\/paramName>\s*<value>)(\d*)(<\/value>)");
     readonly Regex paramXY = new Regex(@"(<paramName>x<\/paramName>\s*<value>)(\d*)(<\/value>\s*<\/InnerInfoData>\s*<InnerInfoData>\s*<paramName>y<\/paramName>\s*<value>)(\d*)(<\/value>)");
     readonly Regex solutionRoadDir = new Regex(@"(<SolutionRoad dirFrom="")(\w*)("" dirTo="")(\w*)("">)");
 
@@ -226,7 +226,7 @@ public class MapSerializer
         text = paramXY.Replace(text, TurnMatch);
         // dirFrom and dirTo (a curve's other end) are stored as the integer value of the enum, and
         // each direction is turned one step clockwise; any other value becomes None.
-        text = paramDirFrom.Replace(text, (Match m) => {
+        text = paramDirFromTo.Replace(text, (Match m) => {
             RoadDirection curDir = (RoadDirection)int.Parse(m.Groups[2].Value);
             RoadDirection dir = RoadDirection.None;
             switch(curDir)
@@ -243,10 +243,10 @@ public class MapSerializer
         // SolutionRoad stores its directions as enum names, so they are parsed by name instead of
         // by number.
         text = solutionRoadDir.Replace(text, (Match m) => {
-            RoadDirection dir1 = (RoadDirection)Enum.Parse(typeof(RoadDirection), m.Groups[2].Value);
-            RoadDirection dir2 = (RoadDirection)Enum.Parse(typeof(RoadDirection), m.Groups[4].Value);
+            RoadDirection dirFrom = (RoadDirection)Enum.Parse(typeof(RoadDirection), m.Groups[2].Value);
+            RoadDirection dirTo = (RoadDirection)Enum.Parse(typeof(RoadDirection), m.Groups[4].Value);
 
-            return $"{m.Groups[1]}{RoadDirectionExtension.GetRight(dir1)}{m.Groups[3]}{RoadDirectionExtension.GetRight(dir2)}{m.Groups[5]}";
+            return $"{m.Groups[1]}{RoadDirectionExtension.GetRight(dirFrom)}{m.Groups[3]}{RoadDirectionExtension.GetRight(dirTo)}{m.Groups[5]}";
         });
  
 
@@ -286,8 +286,8 @@ public class MapSerializer
     /// </summary>
     void TurnCoords(int width, ref int x, ref int y)
     {
-        int targetX = x;
+        int oldX = x;
         x = y;
-        y = width - targetX - 1;
+        y = width - oldX - 1;
     }
 }

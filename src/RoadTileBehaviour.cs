@@ -40,11 +40,11 @@ public class RoadTileBehaviour : TileObjectBehaviour
         hintBeacon.SetActive(true);
         hintBeacon.transform.eulerAngles = new Vector3(0, 180, 0);
 
-        foreach (GameObject str in resourceObjHolder.Values)
+        foreach (GameObject model in resourceObjHolder.Values)
         {
             // Replaces the material on all road models, hidden ones included, so the hint look
             // stays if the shown road changes.
-            str.GetComponentInChildren<MeshRenderer>().material = hintRoadMaterial;
+            model.GetComponentInChildren<MeshRenderer>().material = hintRoadMaterial;
         }
     }
 

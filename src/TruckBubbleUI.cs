@@ -43,8 +43,6 @@ public class TruckBubbleUI : MonoBehaviour
 
     public void PopBubble()
     {
-        // clearUIRect is not used in this method.
-        var clearUIRect = GetComponent<RectTransform>();
         objRect.gameObject.SetActive(true);
         SetBubblePosition();
         ShowBubbleClear(GamePlayer.Instance.IsStar);
