@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The map editor ("MapGenerate") and the tools beside it, jobs 13-21, then the rules
-    /// they rest on. Application.dataPath, where the editor saves, is a temp folder.</summary>
+    /// <summary>The map editor ("MapGenerate") and the tools beside it, then the rules they rest
+    /// on. Application.dataPath, where the editor saves, is a temp folder.</summary>
     public class EditorTests : IDisposable
     {
         readonly string dataPath = Engine.DataPath, resources = Engine.ResourcesFolder;
@@ -63,7 +63,7 @@ namespace Tests
             (Vector2Int)typeof(TileMap).GetField("endPos", Private).GetValue(Map), Map.EndOuterTilePos, Map.width, Map.height, Map.Tiles);
 
         [Fact]
-        public void Job13_EveryModeBuildsOnATile()
+        public void EveryModeBuildsOnATile()
         {
             var game = new Game("MapGenerate");
             game.Run(Enumerable.Repeat("click upWidth", 8).Append("click downHeight").ToArray());
@@ -93,7 +93,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_SaveAsksBeforeOverwritingAndLoadsByNameAndFromBothTabs()
+        public void SaveAsksBeforeOverwritingAndLoadsByNameAndFromBothTabs()
         {
             var game = SourceAndDestination();
             game.Run("type FileName mymap", "click save");
@@ -132,7 +132,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_TurnRightTurnsTheMapAQuarter()
+        public void TurnRightTurnsTheMapAQuarter()
         {
             SourceAndDestination().Run("click upWidth", "click turnRight");
             Assert.Equal((5, 6), (Map.width, Map.height));
@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_TestPlayClearsAndBringsItsRoadBackAsTheSolution()
+        public void TestPlayClearsAndBringsItsRoadBackAsTheSolution()
         {
             var game = SourceAndDestination();
             game.Run("type FileName played", "click startGame", "wait 3");
@@ -164,7 +164,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_CheckAllStagesPlaysEachChapterStageAndLogsTheBrokenOnes()
+        public void CheckAllStagesPlaysEachChapterStageAndLogsTheBrokenOnes()
         {
             var game = new Game("MapGenerate");
             Assert.DoesNotContain("Error", Logged(() => game.Run("click checkAllStages", "wait 10")));
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_SolverReturnsLayoutsThatClear()
+        public void SolverReturnsLayoutsThatClear()
         {
             SourceAndDestination();
             var answers = Solve();
@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job19_UpdateAllXmlConvertsAnOldFormatMap()
+        public void UpdateAllXmlConvertsAnOldFormatMap()
         {
             File.WriteAllText(Path.Combine(temp, "old.xml"), @"<?xml version=""1.0"" encoding=""utf-8""?>
 <MapInfo><StageName>OldStage</StageName><MapWidth>3</MapWidth><MapHeight>3</MapHeight>
@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job20_ColourPalettesAreWrittenAsPngFiles()
+        public void ColourPalettesAreWrittenAsPngFiles()
         {
             var game = new Game(null);
             var palette = new GameObject("palette").AddComponent<ColorPaletteGenerator>();
@@ -225,7 +225,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job21_ComponentsNothingCallsWorkWhenUsed()
+        public void ComponentsNothingCallsWorkWhenUsed()
         {
             var game = new Game(null);
             var (hit, star) = (new AudioClip(), new Sprite());

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 6-12 and the fail path, through the host's scenes.</summary>
+    /// <summary>Stop, reset, speed, hints, leaving, sound, kept progress, the camera and the fail path, through the host's scenes.</summary>
     public class InStageTests
     {
         const string ClearFirstStage = "drag 0 1 1 1 2 1";

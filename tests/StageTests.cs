@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1-5, driven through the scenes the host builds.</summary>
+    /// <summary>Start, stage pick, stage load, road drawing and play, driven through the scenes the host builds.</summary>
     public class StageTests
     {
         static TileMap Map => GamePlayer.Instance.tileMap;
