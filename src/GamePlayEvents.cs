@@ -97,14 +97,14 @@ public static class GamePlayEvents
     /// </summary>
     public static void PrimeNeverPlayed(int primeChapter, bool never)
     {
-        FirebaseAnalytics.SetUserProperty(string.Format("prime{0}_never_played", (char)((int)'A' + primeChapter)), never.ToString());
+        FirebaseAnalytics.SetUserProperty(string.Format("prime{0}_never_played", (char)('A' + primeChapter)), never.ToString());
     }
     /// <summary>
     /// Same letter scheme as PrimeNeverPlayed; the cleared count is stored as its decimal text.
     /// </summary>
     public static void PrimeCleared(int primeChapter, int cleared)
     {
-        FirebaseAnalytics.SetUserProperty(string.Format("prime{0}_cleared", (char)((int)'A' + primeChapter)), cleared.ToString());
+        FirebaseAnalytics.SetUserProperty(string.Format("prime{0}_cleared", (char)('A' + primeChapter)), cleared.ToString());
     }
     /// <summary>
     /// Only posts the total to the leaderboard; nothing is logged to analytics here.

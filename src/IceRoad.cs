@@ -24,26 +24,26 @@ public class IceRoad : TeleportableObject
         var dir = pos.GetDirectionPosTo(prev.GetPos());
         var iceRoad = this as IceRoad;
         // Position on the far side of this tile from the incoming road, where the road continues.
-        var prevPos = iceRoad.GetNextDestPosition(dir.Opposite());
-        var prevIceRoad = GamePlayer.Instance.GetMovableTileOnPos(prevPos);
+        var farPos = iceRoad.GetNextDestPosition(dir.Opposite());
+        var farTile = GamePlayer.Instance.GetMovableTileOnPos(farPos);
 
         // Always true, since this is already an IceRoad.
         if(iceRoad != null)
         {
             // Nothing on the far side yet, so a road is drawn there to carry the line across the
             // ice.
-            if(prevIceRoad == null)
+            if(farTile == null)
             {
-                GamePlayer.Instance.DrawRoadWithoutsave(prevPos, this.Pos, true);
+                GamePlayer.Instance.DrawRoadWithoutsave(farPos, this.Pos, true);
             }
-            else if(!iceRoad.IsConnectWith(prevIceRoad))
+            else if(!iceRoad.IsConnectWith(farTile))
             {
                 // Both the incoming side and its opposite light up together, since ice only passes
                 // straight through.
                 roadConnected[(int)dir] = true;
                 roadConnected[(int)dir.Opposite()] = true;
-                iceRoad.TryConnect(prevIceRoad);
-                prevIceRoad.TryConnect(iceRoad);
+                iceRoad.TryConnect(farTile);
+                farTile.TryConnect(iceRoad);
             }
         }
         (Behaviour as TileObjectsBehaviour.IceRoadBehaviour).UpdateIndicator(roadConnected);
@@ -58,17 +58,17 @@ public class IceRoad : TeleportableObject
         }
         var dir = pos.GetDirectionPosTo(road.GetPos());
         var iceRoad = this as IceRoad;
-        var prevPos = iceRoad.GetNextDestPosition(dir.Opposite());
-        var prevIceRoad = GamePlayer.Instance.GetMovableTileOnPos(prevPos);
+        var farPos = iceRoad.GetNextDestPosition(dir.Opposite());
+        var farTile = GamePlayer.Instance.GetMovableTileOnPos(farPos);
 
         // Only tears down the straight-through link if it was actually made, so a repeat call does
         // nothing.
-        if (iceRoad != null && prevIceRoad != null && iceRoad.IsConnectWith(prevIceRoad))
+        if (iceRoad != null && farTile != null && iceRoad.IsConnectWith(farTile))
         {
             roadConnected[(int)dir] = false;
             roadConnected[(int)dir.Opposite()] = false;
-            iceRoad.Disconnect(prevIceRoad);
-            prevIceRoad.Disconnect(iceRoad);
+            iceRoad.Disconnect(farTile);
+            farTile.Disconnect(iceRoad);
         }
         (Behaviour as TileObjectsBehaviour.IceRoadBehaviour).UpdateIndicator(roadConnected);
     }

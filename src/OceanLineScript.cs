@@ -10,7 +10,7 @@ public class OceanLineScript : MonoBehaviour
     float yOffset = 0.0f;
 
     Vector3 delta;
-    Vector3 nP = new Vector3();
+    Vector3 targetPos = new Vector3();
 
     // Start is called before the first frame update
     void Start()
@@ -31,8 +31,8 @@ public class OceanLineScript : MonoBehaviour
     //물의 높이 업데이트 시 불림. (파도 중심 높이가) 1일 때 (바다의 시작점) 20, -0.4 일 때 10 (바다의 끝점)이 되도록
     void LineUpdate(float offset)
     {
-        nP.y = IngameOceanManager.Instance.yStartPos - IngameOceanManager.Instance.yLength * (0.5f + offset - yOffset);
-        delta = nP - transform.position;
+        targetPos.y = IngameOceanManager.Instance.yStartPos - IngameOceanManager.Instance.yLength * (0.5f + offset - yOffset);
+        delta = targetPos - transform.position;
         delta.x = 0; delta.z = 0;
         transform.Translate(delta);
     }

@@ -125,11 +125,11 @@ public class PlayerData
                 var filename = "solutions/" + stageName.ToLower();
                 // A null default means a missing or unparsable entry yields no dictionary entry
                 // rather than an empty solution.
-                UserSolutionData d = LoadData<UserSolutionData>(filename, null);
+                UserSolutionData solution = LoadData<UserSolutionData>(filename, null);
 
-                if (d != null)
+                if (solution != null)
                 {
-                    stageUserSolution.Add(stageName, d);
+                    stageUserSolution.Add(stageName, solution);
                 }
             }
         }
@@ -198,13 +198,11 @@ public class PlayerData
 
     private static T LoadData<T>(string filename, T defaultVal)
     {
-        T ret = defaultVal;
-
         var data = SecurityPlayerPrefs.GetString(filename, null);
 
         if (data == null)
         {
-            return ret;
+            return defaultVal;
         }
 
         return LoadDataFromRaw(data, defaultVal);
@@ -252,8 +250,8 @@ public class PlayerData
             var mainChapterData = ChapterDataHolder.Instance.GetMainChapterData(i);
             InitChapterSaveData(mainChapterData);
 
-            var pC = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
-            InitChapterSaveData(pC);
+            var primeChapterData = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
+            InitChapterSaveData(primeChapterData);
         }
 
         var firstChapter = ChapterDataHolder.Instance.GetMainChapterData(0).ChapterFileName;
@@ -275,9 +273,9 @@ public class PlayerData
                     UnlockChapterIfLocked(nextMainChapter.ChapterFileName);
                 }
 
-                var primToChapter = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
+                var primeChapterData = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
 
-                UnlockChapterIfLocked(primToChapter.ChapterFileName);
+                UnlockChapterIfLocked(primeChapterData.ChapterFileName);
             }
         }
     }
@@ -339,7 +337,7 @@ public class PlayerData
     }
 
     /// <summary>
-    /// isCleared is true only on the first clear; drops and unlocks apply once, while achievements
+    /// isFirstClear is true only on the first clear; drops and unlocks apply once, while achievements
     /// and the save run on every clear.
     /// </summary>
     public void ClearStage(MapInfoBase mapinfo)
@@ -348,19 +346,18 @@ public class PlayerData
         var isMainChapter = ChapterDataHolder.Instance.MainChapterNameList.Contains(GlobalVariables.SelectedChapterName);
         // For prime chapters the index is the chapter's position among PrimeChapterNameDic values,
         // used as the chapter number for achievements.
-        var primeChapterIndex = isMainChapter ? ChapterDataHolder.Instance.MainChapterNameList.IndexOf(GlobalVariables.SelectedChapterName) :
+        var chapterIndex = isMainChapter ? ChapterDataHolder.Instance.MainChapterNameList.IndexOf(GlobalVariables.SelectedChapterName) :
             ChapterDataHolder.Instance.PrimeChapterNameDic.Values.IndexOf(c => c == GlobalVariables.SelectedChapterName);
         var chapterName = currentChapter.ChapterFileName;
         // Matches the lowercased stage name against StageName; no match gives -1, which
         // IsStageClear cannot index.
         var stageIndex = currentChapter.Stages.FindIndex(s => s.Name.ToLower() == mapinfo.StageName);
-        var stageName = mapinfo.StageName;
 
-        var isCleared = !IsStageClear(chapterName, stageIndex);
+        var isFirstClear = !IsStageClear(chapterName, stageIndex);
         
-        GamePlayEvents.StageCleared(isCleared, chapterName, stageIndex, !isMainChapter);
+        GamePlayEvents.StageCleared(isFirstClear, chapterName, stageIndex, !isMainChapter);
 
-        if (isCleared)
+        if (isFirstClear)
         {
             stageClear[chapterName][stageIndex] = true;
 
@@ -386,15 +383,15 @@ public class PlayerData
             }
             else
             {
-                GamePlayEvents.PrimeCleared(primeChapterIndex,
+                GamePlayEvents.PrimeCleared(chapterIndex,
                     ClearedStagesCount(currentChapter));
             }
         }
 
         var totalClearedStage = ClearedStagesCount();
         var didClearLastStage = stageIndex == currentChapter.Stages.Count - 1;
-        var totalPrimeStage = ClearedPrimeChaptersCount();
-        HandleAchievement(primeChapterIndex, stageIndex, !isMainChapter, didClearLastStage, totalPrimeStage, totalClearedStage);
+        var clearedPrimeChapters = ClearedPrimeChaptersCount();
+        HandleAchievement(chapterIndex, stageIndex, !isMainChapter, didClearLastStage, clearedPrimeChapters, totalClearedStage);
 
         SaveAllPlayerData();
     }
@@ -517,8 +514,8 @@ public class PlayerData
     /// </summary>
     public void UnlockStage(string chName, int stageIndex)
     {
-        var currentStage = chapterStageLockIndexes[chName];
-        chapterStageLockIndexes[chName] = Math.Max(currentStage, stageIndex);
+        var currentLockIndex = chapterStageLockIndexes[chName];
+        chapterStageLockIndexes[chName] = Math.Max(currentLockIndex, stageIndex);
     }
 
     public void UnlockAllChapterAndStage()
@@ -527,10 +524,10 @@ public class PlayerData
         for (int i = 0; i < mainChapterCount; i++)
         {
             var mainChapterData = ChapterDataHolder.Instance.GetMainChapterData(i);
-            var pC = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
+            var primeChapterData = ChapterDataHolder.Instance.GetPrimeChapterInMainChapter(mainChapterData);
             
             UnlockStage(mainChapterData.ChapterFileName, mainChapterData.Stages.Count);
-            UnlockStage(pC.ChapterFileName, pC.Stages.Count);
+            UnlockStage(primeChapterData.ChapterFileName, primeChapterData.Stages.Count);
         }
 
         SaveAllPlayerData();
@@ -602,10 +599,10 @@ public class PlayerData
         
         foreach (var key in chapterStageLockIndexes.Keys)
         {
-            var a = chapterStageLockIndexes[key];
-            var b = data.GetValueOrDefault(key, a);
+            var localIndex = chapterStageLockIndexes[key];
+            var cloudIndex = data.GetValueOrDefault(key, localIndex);
 
-            merge[key] = Mathf.Max(a, b);
+            merge[key] = Mathf.Max(localIndex, cloudIndex);
         }
 
         chapterStageLockIndexes = merge;

@@ -27,29 +27,29 @@ public class TrampolineTile : TeleportableObject
         RoadDirection prevRoadDir = this.pos.GetDirectionPosTo(prev.GetPos());
         roadConnected[(int)prevRoadDir] = true;
 
-        // curTile is whatever sits on the landing cell; nothing beyond is touched when it is
+        // landingTile is whatever sits on the landing cell; nothing beyond is touched when it is
         // empty.
-        IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
+        IMovableTile landingTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
         // The landing keeps where this jump starts, so cutting the road after it can unlink the
         // road before the jump.
-        (curTile as TrampolineLanding)?.SetPortalFromDir(prevRoadDir, this.pos);
+        (landingTile as TrampolineLanding)?.SetPortalFromDir(prevRoadDir, this.pos);
         Vector2Int destPos = GetNextDestPosition(prevRoadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
-        if (curTile != null)
+        if (landingTile != null)
         {
             if (next == null)
             {
                 // Draws the road leaving the landing without saving the level.
-                GamePlayer.Instance.DrawRoadWithoutsave(destPos, curTile.GetPos(), true);
+                GamePlayer.Instance.DrawRoadWithoutsave(destPos, landingTile.GetPos(), true);
             }
             else
             {
                 // Links both ways only when not already linked, so repeated connects stay
                 // idempotent.
-                if (!curTile.IsConnectWith(next))
+                if (!landingTile.IsConnectWith(next))
                 {
-                    curTile.TryConnect(next);
-                    next.TryConnect(curTile);
+                    landingTile.TryConnect(next);
+                    next.TryConnect(landingTile);
                 }
             }
         }
@@ -65,19 +65,19 @@ public class TrampolineTile : TeleportableObject
         RoadDirection prevRoadDir = this.pos.GetDirectionPosTo(road.GetPos());
         roadConnected[(int)prevRoadDir] = false;
 
-        IMovableTile curTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
+        IMovableTile landingTile = GamePlayer.Instance.GetMovableTileOnPos(nextPos);
         // Mirrors TryConnect: unlinks the landing from the tile it continues into on the same
         // side.
         Vector2Int destPos = GetNextDestPosition(prevRoadDir.Opposite());
         IMovableTile next = GamePlayer.Instance.GetMovableTileOnPos(destPos);
-        if (curTile != null)
+        if (landingTile != null)
         {
             if (next != null)
             {
-                if (curTile.IsConnectWith(next))
+                if (landingTile.IsConnectWith(next))
                 {
-                    curTile.Disconnect(next);
-                    next.Disconnect(curTile);
+                    landingTile.Disconnect(next);
+                    next.Disconnect(landingTile);
                 }
             }
         }
@@ -121,10 +121,7 @@ public class TrampolineTile : TeleportableObject
         this.ObjectType = TileObjectType.Trampoline;
         // Target cell comes from the saved "x"/"y" params; GenerateInfo writes the same keys so
         // save and load round-trip.
-        int tempX = info.GetParam("x");
-        int tempY = info.GetParam("y");
-
-        nextPos = new Vector2Int(tempX, tempY);
+        nextPos = new Vector2Int(info.GetParam("x"), info.GetParam("y"));
     }
     public void SetNextPos(Vector2Int pos)
     {

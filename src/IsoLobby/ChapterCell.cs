@@ -64,12 +64,11 @@ namespace IsoLobby
 
         public bool IsUnlocked => GlobalVariables.PlayerInfo.IsChapterUnlocked(ChapterName);
 
-        public bool IsHide => isHide;
+        public bool IsOpened => isOpened;
         /// <summary>
-        /// Only SetUIObjs writes this, using its flag, so it is true when the chapter's UI is shown
-        /// as opened.
+        /// Only SetUIObjs writes this.
         /// </summary>
-        private bool isHide = true;
+        private bool isOpened = true;
         #region 초기화 매서드
 
         public string ChapterName { get; private set; }
@@ -131,7 +130,7 @@ namespace IsoLobby
                 });
             }
 
-            chapterProgress = (float)clearCnt / (float)stages.Count;
+            chapterProgress = (float)clearCnt / stages.Count;
 
             // The island shows its opened UI only when it is unlocked and also recorded as shown;
             // otherwise the locked visuals are used.
@@ -351,29 +350,29 @@ namespace IsoLobby
         /// bar, name root, folding object and prime line, and turns off the lock image. The name
         /// texts follow progress: the normal title shows below 1 and the clear title shows at 1.
         /// </summary>
-        void SetUIObjs(bool flag)
+        void SetUIObjs(bool opened)
         {
-            isHide = flag;
-            ChapterImage.SetActive(flag);
+            isOpened = opened;
+            ChapterImage.SetActive(opened);
 
-            progressImage.gameObject.SetActive(flag);                   // Progress Bar도 처음 열릴 때 Setactive로 켜주고, 이건 잠깐 안보여도 되니까 동일하게 Setactive로 꺼주기
-            lockedImage.SetActive(!flag);
+            progressImage.gameObject.SetActive(opened);                   // Progress Bar도 처음 열릴 때 Setactive로 켜주고, 이건 잠깐 안보여도 되니까 동일하게 Setactive로 꺼주기
+            lockedImage.SetActive(!opened);
 
             nameText.text = currentChapter.ChapterNickname;
             LockedNameText.text = nameText.text;
             nameTextClear.text = nameText.text;
 
             nameText.gameObject.SetActive(chapterProgress < 1);         // Title은 진짜 꺼줘서 클리어했다고 띄우기
-            LockedNameText.gameObject.SetActive(!flag);
+            LockedNameText.gameObject.SetActive(!opened);
             nameTextClear.gameObject.SetActive(chapterProgress >= 1);
 
-            NameRootObj.SetActive(flag);                                // NameRootObj는 통채로 비활성화. 어차피 어느 타이밍에든 NameRootObj 안에 텍스트를 꺼주면 보이지 않기 때문에 속도를 위해 상위 오브젝트에서만 비활성화
+            NameRootObj.SetActive(opened);                                // NameRootObj는 통채로 비활성화. 어차피 어느 타이밍에든 NameRootObj 안에 텍스트를 꺼주면 보이지 않기 때문에 속도를 위해 상위 오브젝트에서만 비활성화
 
-            FoldingObject.SetActive(flag);
+            FoldingObject.SetActive(opened);
 
             if (PrimeIslandLine != null)
             {
-                PrimeIslandLine.gameObject.SetActive(flag);                 // 열고 닫고는 AnimationEvent로 끄고 켜지만 새로 켜질 때는 Setactive로 켜주어서 닫혀 있는 챕터는 보이지 않도록 하기
+                PrimeIslandLine.gameObject.SetActive(opened);                 // 열고 닫고는 AnimationEvent로 끄고 켜지만 새로 켜질 때는 Setactive로 켜주어서 닫혀 있는 챕터는 보이지 않도록 하기
             }
 
             SetProgressBar();
@@ -394,13 +393,13 @@ namespace IsoLobby
         {
             RectTransform rect = progressImage.GetComponent<RectTransform>();
 
-            Vector2 newRect = rect.offsetMax;
+            Vector2 offsetMax = rect.offsetMax;
             // Lerp clamps progress to 0..1. For example, progressMin 200, progressMax 20 and
             // progress 0.5 give an offsetMax.x of -110, which pulls the bar's right edge in by
             // 110.
-            newRect.x = -Mathf.Lerp(progressMin, progressMax, chapterProgress);
+            offsetMax.x = -Mathf.Lerp(progressMin, progressMax, chapterProgress);
 
-            rect.offsetMax = newRect;
+            rect.offsetMax = offsetMax;
 
         }
 
@@ -422,11 +421,10 @@ namespace IsoLobby
 
 
         /// <summary>
-        /// Returns the StageCell, not a position. GetComponentsInChildren skips inactive objects by
-        /// default, so i counts only active stage cells and can differ from the child index used in
-        /// InitChapter.
+        /// GetComponentsInChildren skips inactive objects by default, so i counts only active stage
+        /// cells and can differ from the child index used in InitChapter.
         /// </summary>
-        public StageCell GetNthStagePos(int i)
+        public StageCell GetNthStageCell(int i)
         {
             return stagesGrid.GetComponentsInChildren<StageCell>()[i];
         }

@@ -25,14 +25,14 @@ namespace IsoLobby
 
         IEnumerator FlyingCoroutine(Vector3 dropPos, System.Action dropAction)
         {
-            // For example, OutsideY 10 and Angle 45 give xMove -10, a tangent of 1 and xDist -10.
+            // For example, OutsideY 10 and Angle 45 give yOffset -10, a slope of 1 and xOffset -10.
             // That makes from (x+10, y+10) and to (x-10, y-10), a diagonal through dropPos.
-            int xMove = -OutsideY;
-            float yMove = Mathf.Tan(Mathf.Deg2Rad * Angle);
-            float xDist = xMove / yMove;
+            int yOffset = -OutsideY;
+            float slope = Mathf.Tan(Mathf.Deg2Rad * Angle);
+            float xOffset = yOffset / slope;
 
-            Vector3 from = new Vector3(dropPos.x - xDist, dropPos.y - xMove, dropPos.z);
-            Vector3 to = new Vector3(dropPos.x + xDist, dropPos.y + xMove, dropPos.z);
+            Vector3 from = new Vector3(dropPos.x - xOffset, dropPos.y - yOffset, dropPos.z);
+            Vector3 to = new Vector3(dropPos.x + xOffset, dropPos.y + yOffset, dropPos.z);
 
             // t advances by the distance moved per fixed step divided by the path length. With
             // Speed 100 over 50 units and fixedDeltaTime 0.02, t grows by 0.04 and the move takes
@@ -102,13 +102,13 @@ namespace IsoLobby
         public void AppearFromOuterScreen(StageCell stageCell)
         {
             Vector3 toPos = stageCell.transform.position;
-            int xMove = -OutsideY;
-            float yMove = Mathf.Tan(Mathf.Deg2Rad * Angle);
-            float xDist = xMove / yMove;
+            int yOffset = -OutsideY;
+            float slope = Mathf.Tan(Mathf.Deg2Rad * Angle);
+            float xOffset = yOffset / slope;
 
             // Uses the same slope as FlyingCoroutine's start point, so the carrier enters from off
             // screen along that line.
-            Vector3 from = new Vector3(toPos.x - xDist, toPos.y - xMove, toPos.z);
+            Vector3 from = new Vector3(toPos.x - xOffset, toPos.y - yOffset, toPos.z);
 
             StartCoroutine(MoveCoroutine(from, stageCell.transform));
         }
